@@ -1,0 +1,86 @@
+using System;
+using System.Security.Cryptography;
+using System.Text;
+using Helpers.Extensions;
+
+namespace DataProvider.Security
+{
+    public static class RSAEncryption
+    {
+        private static int _keySize = 2048;
+        private static string _RSAPublicKey = null;
+        private static string _RSAPrivateKey = null;
+
+        public static string RSAPublicKey
+        {
+            get 
+            {
+                if (_RSAPrivateKey == null || _RSAPublicKey == null)
+                    GenerateRSAKeys();
+                return _RSAPublicKey;
+            }
+            set { _RSAPublicKey = value; }
+        }
+
+        public static string RSAPrivateKey
+        {
+            get
+            {
+                if (_RSAPrivateKey == null || _RSAPublicKey == null)
+                    GenerateRSAKeys();
+                return _RSAPrivateKey;
+            }
+            set { _RSAPrivateKey = value; }
+        }
+
+        public static void GenerateRSAKeys()
+        {
+            using (RSACryptoServiceProvider RSA =
+                                    new RSACryptoServiceProvider(_keySize))
+            {
+                _RSAPrivateKey = RSA.ToXmlString(true);
+                _RSAPublicKey = RSA.ToXmlString(false);                
+            }
+        }
+
+        public static string Encrypt(string input)
+        {
+            return Encrypt(input, RSAPublicKey);
+        }
+
+        public static string Encrypt(string input, string publicKey)
+        {
+            if (input.IsNullOrEmpty()) return null;
+            if (publicKey.IsNullOrEmpty()) return null;
+
+            var data = Encoding.UTF8.GetBytes(input);
+            using (var RSA = new RSACryptoServiceProvider(_keySize))
+            {
+                RSA.FromXmlString(publicKey);
+                var cypher = RSA.Encrypt(data, true);
+                var output = Convert.ToBase64String(cypher);
+                return output;
+            }
+        }
+
+        public static string Decrypt(string input)
+        {
+            return Decrypt(input, RSAPrivateKey);
+        }
+
+        public static string Decrypt(string input, string privateKey)
+        {
+            if (input.IsNullOrEmpty()) return null;
+            if (privateKey.IsNullOrEmpty()) return null;
+
+            var data = Convert.FromBase64String(input);
+            using (var RSA = new RSACryptoServiceProvider(_keySize))
+            {
+                RSA.FromXmlString(privateKey);
+                var plain = RSA.Decrypt(data, true);
+                var output = Encoding.UTF8.GetString(plain);
+                return output;
+            }
+        }
+    }
+}

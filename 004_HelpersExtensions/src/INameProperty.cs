@@ -1,0 +1,7 @@
+namespace Helpers.Extensions
+{
+	public interface INameProperty
+	{
+		string Name { get; set; }
+	}
+}

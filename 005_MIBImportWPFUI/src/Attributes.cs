@@ -1,0 +1,4 @@
+namespace MIBImport_WPFUI
+{
+    
+}   
