@@ -1106,10 +1106,10 @@ namespace Helpers.Extensions
                 return null;
             }
 
-            using (var ms = new MemoryStream(Encoding.ASCII.GetBytes(xmlText)))
+            using (var reader = XmlReader.Create(new StringReader(xmlText)))
             {
                 var serializer = new DataContractSerializer(newType);
-                return serializer.ReadObject(ms);
+                return serializer.ReadObject(reader);
             }
         }
 
@@ -1124,10 +1124,10 @@ namespace Helpers.Extensions
                 return default(T);
             }
 
-            using (var ms = new MemoryStream(Encoding.ASCII.GetBytes(xmlText)))
+            using (var reader = XmlReader.Create(new StringReader(xmlText)))
             {
                 var serializer = new DataContractSerializer(typeof(T));
-                return (T)serializer.ReadObject(ms);
+                return (T)serializer.ReadObject(reader);
             }
         }
 
