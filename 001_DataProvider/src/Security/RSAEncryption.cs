@@ -15,7 +15,7 @@ namespace DataProvider.Security
         {
             get 
             {
-                if (_RSAPrivateKey == null || _RSAPublicKey == null)
+                if (_RSAPublicKey == null)
                     GenerateRSAKeys();
                 return _RSAPublicKey;
             }
@@ -26,7 +26,7 @@ namespace DataProvider.Security
         {
             get
             {
-                if (_RSAPrivateKey == null || _RSAPublicKey == null)
+                if (_RSAPrivateKey == null)
                     GenerateRSAKeys();
                 return _RSAPrivateKey;
             }

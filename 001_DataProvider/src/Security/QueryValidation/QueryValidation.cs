@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
+using System.Resources;
 using Torritix.ManagementEssentials.Logging;
 
 namespace DataProvider.Security.QueryValidation
@@ -213,6 +214,7 @@ namespace DataProvider.Security.QueryValidation
             cloneOp._displayName = _displayName;
             cloneOp._operatorType = _operatorType;
             cloneOp._use = _use;
+            cloneOp._enum = _enum;
             cloneOp.localInit();
             return cloneOp;
         }
@@ -253,7 +255,7 @@ namespace DataProvider.Security.QueryValidation
                         _supportedOpTypes.Add(OperatorType.OpString);
                         break;
                     case ("int"):
-                        _supportedOpTypes.Add(OperatorType.OpEnumInt);
+                        _supportedOpTypes.Add(OperatorType.OpInt);
                         break;
                     case ("enumString"):
                         _supportedOpTypes.Add(OperatorType.OpEnumString);
@@ -1197,9 +1199,14 @@ namespace DataProvider.Security.QueryValidation
     #region LocalizedStrings
     public class LocalizedStrings
     {
+        private static readonly ResourceManager _resources = new ResourceManager("DataProvider.Security.QueryValidation.DisplayNames", typeof(LocalizedStrings).Assembly);
+
+        /// <summary>
+        /// The display name for a metadata key, or null where it has none.
+        /// </summary>
         public string GetString(string key)
         {
-            return string.Empty;
+            return _resources.GetString(key);
         }
     }
     #endregion

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+[assembly: InternalsVisibleTo("MIBImport")]
+[assembly: InternalsVisibleTo("MIBImport.Tests")]
