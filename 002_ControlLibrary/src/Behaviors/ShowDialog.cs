@@ -10,8 +10,8 @@ namespace ControlLibrary.Behaviors
     /// When XAML names no trigger, the action fires on Click for a button and on
     /// MouseLeftButtonDown for any other UIElement.
     /// </summary>
-    [DefaultTrigger(typeof(UIElement), typeof(EventTrigger), "MouseLeftButtonDown")]
-    [DefaultTrigger(typeof(ButtonBase), typeof(EventTrigger), "Click")]
+    [DefaultTrigger(typeof(UIElement), typeof(System.Windows.Interactivity.EventTrigger), "MouseLeftButtonDown")]
+    [DefaultTrigger(typeof(ButtonBase), typeof(System.Windows.Interactivity.EventTrigger), "Click")]
     public class ShowDialog : TriggerAction<FrameworkElement>
     {
         /// <summary>
