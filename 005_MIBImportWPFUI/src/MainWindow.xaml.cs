@@ -1,4 +1,3 @@
-using MIBImport_WPFUI.Utility;
 using System;
 using System.IO;
 using System.Windows;
@@ -464,7 +463,7 @@ namespace MIBImport_WPFUI
         {
             try
             {
-                Utility.Utility.ExportLogs();
+                Utility.ExportLogs();
             }
             catch (Exception ex)
             {
@@ -602,7 +601,7 @@ namespace MIBImport_WPFUI
         {
             try
             {
-                Utility.Utility.LaunchHelp("");
+                Utility.LaunchHelp("");
                 
             }
             catch (Exception) { }

@@ -7,7 +7,6 @@ using System.Windows.Documents;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using MIBImport.Resources;
-using MIBImport.Models;
 using Telerik.Windows.Controls;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;

@@ -347,7 +347,7 @@ namespace MIBImport_WPFUI
                 if (Regex.IsMatch(txtFilterText.Text, @"^[a-zA-Z]+[a-zA-Z0-9]*"))
                 {
                     // Getting name column
-                    GridViewColumn nameColumn = this.dgTraps.ColumnFromDisplayIndex(0);
+                    Telerik.Windows.Controls.GridViewColumn nameColumn = this.dgTraps.ColumnFromDisplayIndex(0);
 
                     // The column is found by display index but the filter Member is fixed. If the
                     // columns are reordered, the filterable check applies to a different column
@@ -367,7 +367,7 @@ namespace MIBImport_WPFUI
                 else
                 {
                     // Getting Enterprise OID Column
-                    GridViewColumn nameColumn = this.dgTraps.ColumnFromDisplayIndex(4);
+                    Telerik.Windows.Controls.GridViewColumn nameColumn = this.dgTraps.ColumnFromDisplayIndex(4);
 
                     // Same rule as the name branch: display index 4 decides the check, and Member
                     // stays SNMPEnterpriseOID.
