@@ -63,11 +63,11 @@ namespace MIBImport_WPFUI
                     // negative length and throws into the same catch.
                     if (EnterpriseStartIndex >= 0 && GenericStartIndex >= 0 && SpecificStartIndex >= 0 && EndIndex >= 0)
                     {
-                        // The value starts one character past "Enterprise:" and runs right up to
-                        // "Trap Ids:Generic:". For "Enterprise: 1.2,Trap Ids:..." it starts at
-                        // index 12 with length 16 - 0 - 11 - 1 = 4, giving "1.2,", which keeps the
-                        // separator.
-                        objDisplayData.EnterpriseOID = objDisplayData.FormatString.Substring((EnterpriseStartIndex + "Enterprise:".Length + 1),(GenericStartIndex - EnterpriseStartIndex - "Enterprise:".Length - 1));
+                        // The value starts one character past "Enterprise:" and stops one
+                        // character before "Trap Ids:Generic:". For "Enterprise: 1.2,Trap Ids:..."
+                        // it starts at index 12 with length 16 - 0 - 11 - 2 = 3, giving "1.2",
+                        // without the separator.
+                        objDisplayData.EnterpriseOID = objDisplayData.FormatString.Substring((EnterpriseStartIndex + "Enterprise:".Length + 1),(GenericStartIndex - EnterpriseStartIndex - "Enterprise:".Length - 2));
                         // The generic ID starts directly after its marker and stops one character
                         // before "Specific:", so that single separator character is dropped.
                         objDisplayData.GenericTrapID = objDisplayData.FormatString.Substring((GenericStartIndex + "Trap Ids:Generic:".Length),(SpecificStartIndex - GenericStartIndex - "Trap Ids:Generic:".Length - 1));
