@@ -24,13 +24,7 @@ namespace MIBImport_WPFUI
         public AddTrapView()
         {
             InitializeComponent();
-            List<Severity> lstSeverity = new List<Severity>();
-            lstSeverity.Add(new Severity("1", "Unknown"));
-            lstSeverity.Add(new Severity("2", "Info"));
-            lstSeverity.Add(new Severity("4", "Normal"));
-            lstSeverity.Add(new Severity("8", "Warning"));
-            lstSeverity.Add(new Severity("16", "Critical"));
-            cmbSeverity.ItemsSource = lstSeverity;
+            cmbSeverity.ItemsSource = TrapQueries.Severities(false);
             cmbSeverity.SelectedValue = "4";
         }
 

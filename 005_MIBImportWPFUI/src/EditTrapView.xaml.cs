@@ -43,15 +43,8 @@ namespace MIBImport_WPFUI
                 objEditedTraps.Clear();
                 if (App.IsOMEssentials)
                 {
-                    List<Severity> lstSeverity = new List<Severity>();
-                    lstSeverity.Add(new Severity("1", "Unknown"));
-                    lstSeverity.Add(new Severity("2", "Info"));
-                    lstSeverity.Add(new Severity("4", "Normal"));
-                    lstSeverity.Add(new Severity("8", "Warning"));
-                    lstSeverity.Add(new Severity("16", "Critical"));
-                    ((Telerik.Windows.Controls.GridViewComboBoxColumn)dgValues.Columns["IDMapped"]).ItemsSource = lstSeverity.ToList();
-                    lstSeverity.Add(new Severity(TrapQueries.ByVarbindValue, "By Varbind Value"));
-                    ((Telerik.Windows.Controls.GridViewComboBoxColumn)dgTraps.Columns["Severity"]).ItemsSource = lstSeverity;
+                    ((Telerik.Windows.Controls.GridViewComboBoxColumn)dgValues.Columns["IDMapped"]).ItemsSource = TrapQueries.Severities(false);
+                    ((Telerik.Windows.Controls.GridViewComboBoxColumn)dgTraps.Columns["Severity"]).ItemsSource = TrapQueries.Severities(true);
                     ((Telerik.Windows.Controls.GridViewComboBoxColumn)dgTraps.Columns["EventCategoryName"]).ItemsSource = Event.GetAllEventCategories();
                     dgTraps.ItemsSource = TrapQueries.GetTraps();
                 }

@@ -36,6 +36,25 @@ namespace MIBImport_BLL
                                 on c.EventSourceId=m.EventSourceId and c.VarBindOID=m.VarBindOID and c.VarBindValue=m.VarBindValue where m.EventSourceId={0}";
 
         /// <summary>
+        /// The severities a trap or a variable value can have, as the views list them; a trap may
+        /// also take its severity By Varbind Value.
+        /// </summary>
+        public static List<Severity> Severities(bool boolByVarbindValue)
+        {
+            List<Severity> lstSeverity = new List<Severity>();
+            lstSeverity.Add(new Severity("1", "Unknown"));
+            lstSeverity.Add(new Severity("2", "Info"));
+            lstSeverity.Add(new Severity("4", "Normal"));
+            lstSeverity.Add(new Severity("8", "Warning"));
+            lstSeverity.Add(new Severity("16", "Critical"));
+            if (boolByVarbindValue)
+            {
+                lstSeverity.Add(new Severity(ByVarbindValue, "By Varbind Value"));
+            }
+            return lstSeverity;
+        }
+
+        /// <summary>
         /// The parser doubles single quotes in descriptions and format strings; a value is bound once, as written in the MIB.
         /// </summary>
         private static string FromParser(string strText)
