@@ -50,7 +50,7 @@ namespace MIBImport_WPFUI
         {
             try
             {
-                System.Diagnostics.Process.Start(Utility.getDefaultBrowser(), "file:///" + Utility.GetHelpFileGUID(CultureInfo.CurrentCulture.TwoLetterISOLanguageName, "Add Trap"));
+                Utility.LaunchHelp("Add Trap");
             }
             catch (Exception ex)
             {

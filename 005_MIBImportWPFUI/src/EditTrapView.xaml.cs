@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -61,7 +60,7 @@ namespace MIBImport_WPFUI
         {
             try
             {
-                System.Diagnostics.Process.Start(Utility.getDefaultBrowser(), "file:///" + Utility.GetHelpFileGUID(CultureInfo.CurrentCulture.TwoLetterISOLanguageName, "Edit Trap"));
+                Utility.LaunchHelp("Edit Trap");
             }
             catch (Exception ex)
             {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -42,7 +41,7 @@ namespace MIBImport_WPFUI
         {
             try
             {
-                System.Diagnostics.Process.Start(Utility.getDefaultBrowser(), "file:///" + Utility.GetHelpFileGUID(CultureInfo.CurrentCulture.TwoLetterISOLanguageName, "Import MIB"));
+                Utility.LaunchHelp("Import MIB");
             }
             catch (Exception ex)
             {

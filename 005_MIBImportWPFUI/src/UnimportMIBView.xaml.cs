@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using MIBImport_BLL;
@@ -51,7 +50,7 @@ namespace MIBImport_WPFUI
         {
             try
             {
-                System.Diagnostics.Process.Start(Utility.getDefaultBrowser(), "file:///" + Utility.GetHelpFileGUID(CultureInfo.CurrentCulture.TwoLetterISOLanguageName, "Unimport MIB"));
+                Utility.LaunchHelp("Unimport MIB");
             }
             catch (Exception ex)
             {
