@@ -106,6 +106,8 @@ namespace MIBImport_WPFUI
                 MessageBox.Show(MIBImport.Resources.MibImport.ERR_OME_DB_PERMISSION_DENIED, MIBImport.Resources.MibImport.PRODUCT_NAME, MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
+            dgTraps.CommitEdit();
+            dgValues.CommitEdit();
             if (objEditedTraps.Count == 0)
             {
                 MessageBox.Show(MIBImport.Resources.MibImport.ERR_TRAP_NOT_SELECTED, MIBImport.Resources.MibImport.PRODUCT_NAME, MessageBoxButton.OK, MessageBoxImage.Error);
@@ -114,8 +116,6 @@ namespace MIBImport_WPFUI
             OperationInProgress(true);
             try
             {
-                dgTraps.CommitEdit();
-                dgValues.CommitEdit();
                 foreach (MibData objTrap in objEditedTraps.ToList())
                 {
                     TrapQueries.EditTrap(objTrap).Execute();

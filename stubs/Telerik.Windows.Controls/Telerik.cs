@@ -3,6 +3,8 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -18,6 +20,8 @@ namespace Telerik.Windows.Controls
 {
     /// <summary>
     /// A grid whose columns are found by UniqueName and whose rows are filtered by FilterDescriptors.
+    /// It has no new-item row, and generates no column for a property marked
+    /// Display(AutoGenerateField = false).
     /// </summary>
     public class RadGridView : DataGrid
     {
@@ -27,6 +31,7 @@ namespace Telerik.Windows.Controls
         public RadGridView()
         {
             _columns = new GridViewColumnCollection(base.Columns);
+            CanUserAddRows = false;
             _filterDescriptors.CollectionChanged += FilterDescriptors_CollectionChanged;
         }
 
@@ -48,6 +53,14 @@ namespace Telerik.Windows.Controls
         public GridViewColumn ColumnFromDisplayIndex(int displayIndex)
         {
             return _columns.FirstOrDefault(c => c.Column.DisplayIndex == displayIndex);
+        }
+
+        protected override void OnAutoGeneratingColumn(DataGridAutoGeneratingColumnEventArgs e)
+        {
+            var property = e.PropertyDescriptor as PropertyDescriptor;
+            var display = property == null ? null : property.Attributes[typeof(DisplayAttribute)] as DisplayAttribute;
+            e.Cancel = display != null && display.GetAutoGenerateField() == false;
+            base.OnAutoGeneratingColumn(e);
         }
 
         private void FilterDescriptors_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -78,6 +91,12 @@ namespace Telerik.Windows.Controls
         }
 
         public bool IsFilterable { get; set; }
+
+        public bool IsReadOnly
+        {
+            get { return Column.IsReadOnly; }
+            set { Column.IsReadOnly = value; }
+        }
 
         public abstract DataGridColumn Column { get; }
     }

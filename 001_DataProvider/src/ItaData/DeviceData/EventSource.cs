@@ -18,9 +18,14 @@ namespace DataProvider.ItaData.DeviceData
 
         public int UserDefinedEvent { get; set; }
 
-        public int Severity { get; set; }
+        public string Severity { get; set; }
 
         public string SNMPEnterpriseOID { get; set; }
+
+        public override string ToString()
+        {
+            return EventSourceName;
+        }
 
         public static List<EventSource> GetAllEventSources()
         {
@@ -28,7 +33,7 @@ namespace DataProvider.ItaData.DeviceData
             {
                 return deviceDataContext.ExecuteQuery<EventSource>(
                     @"select s.EventSourceId, s.EventSourceName, s.EventCategoryId, c.EventCategoryName,
-                        cast(isnull(s.UserDefinedEvent, 0) as int) as UserDefinedEvent, cast(isnull(s.Severity, 0) as int) as Severity,
+                        cast(isnull(s.UserDefinedEvent, 0) as int) as UserDefinedEvent, convert(varchar, isnull(s.Severity, 0)) as Severity,
                         s.SNMPEnterpriseOID
                     from dbo.EventSource s left join dbo.EventCategory c on c.EventCategoryId = s.EventCategoryId").ToList();
             }
