@@ -294,6 +294,15 @@ static void append_annotations(buffer *b, const char *text, const char *name, co
     append_text(b, "</Annotations>");
 }
 
+/* Whether the node's OID is the given one. */
+static int oid_is(struct tree *node, const oid *name, int length)
+{
+    for (; node && length > 0; node = node->parent)
+        if (node->subid != name[--length])
+            return 0;
+    return !node && length == 0;
+}
+
 static void append_trap(buffer *b, struct tree *node, const char *element, const char *keyword, const char *text)
 {
     /* The v1 form of a trap's OID (RFC 3584): the enterprise is the OID less its last
@@ -301,6 +310,14 @@ static void append_trap(buffer *b, struct tree *node, const char *element, const
     struct tree *enterprise = node->parent;
     if (enterprise && enterprise->subid == 0 && enterprise->parent)
         enterprise = enterprise->parent;
+    /* RFC 3584 makes the six standard traps generic, with specific-trap 0: a notification
+     * snmpTraps.N is generic N - 1, and a TRAP-TYPE of ENTERPRISE snmp is generic its number. */
+    static const oid snmp_traps[] = {1, 3, 6, 1, 6, 3, 1, 1, 5}, snmp[] = {1, 3, 6, 1, 2, 1, 11};
+    unsigned long generic = 6, specific = node->subid;
+    if (oid_is(node->parent, snmp_traps, 9) && node->subid >= 1 && node->subid <= 6)
+        generic = node->subid - 1, specific = 0;
+    else if (!strcmp(keyword, "TRAP-TYPE") && oid_is(enterprise, snmp, 7))
+        generic = node->subid, specific = 0;
     char number[24];
     append_text(b, "<");
     append_text(b, element);
@@ -310,9 +327,10 @@ static void append_trap(buffer *b, struct tree *node, const char *element, const
     if (enterprise)
         append_oid(b, enterprise);
     append_text(b, "</EnterpriseOID>");
-    snprintf(number, sizeof number, "%lu", node->subid);
+    snprintf(number, sizeof number, "%lu", specific);
     append_element(b, "SpecificTrapID", number);
-    append_element(b, "GenericTrapID", "6");
+    snprintf(number, sizeof number, "%lu", generic);
+    append_element(b, "GenericTrapID", number);
     append_element(b, "Description", node->description ? node->description : "");
     append_text(b, "<Variables>");
     for (struct varbind_list *variable = node->varbinds; variable; variable = variable->next)

@@ -76,6 +76,18 @@ namespace MIBImport.Tests
         }
 
         [Fact]
+        public void StandardTrapsAreGeneric()
+        {
+            var linkDown = Parser().readMIBXMLWithLinq(Path.Combine(Folder, "reference_mibs", "IF-MIB.mib"), 0, null).Single(m => m.Name == "linkDown");
+            Assert.Equal(new object[] { "2", 0 }, new object[] { linkDown.GenericTrapID, linkDown.SpecificTrapID });
+
+            string path = VariantOfTestMib("V1-MIB", "ENTERPRISE testMib", "ENTERPRISE snmp");
+            File.WriteAllText(path, File.ReadAllText(path).Replace("FROM RFC-1215", "FROM RFC-1215 snmp FROM RFC1213-MIB").Replace("::= 7", "::= 4"));
+            var authenticationFailure = Parser().readMIBXMLWithLinq(path, 0, null)[0];
+            Assert.Equal(new object[] { "1.3.6.1.2.1.11", "4", 0 }, new object[] { authenticationFailure.EnterpriseOID, authenticationFailure.GenericTrapID, authenticationFailure.SpecificTrapID });
+        }
+
+        [Fact]
         public void SyntaxErrorNamesFileAndLine()
         {
             string path = VariantOfTestMib("BAD-MIB", "DESCRIPTION \"State\"", "DESCRIPTION State");

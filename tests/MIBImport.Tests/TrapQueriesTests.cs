@@ -22,7 +22,7 @@ namespace MIBImport.Tests
             SqlBatch batch = ImportTestMib(TrapQueries.ByVarbindValue);
             string[] lines = batch.Text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
 
-            Assert.Equal("INSERT INTO dbo.EventCategory (EventCategoryName, IsBuiltIn) VALUES (@p0, 0);", lines[1]);
+            Assert.Equal("INSERT INTO dbo.EventCategory (EventCategoryName, IsBuiltIn) VALUES (@p0, 0);", lines[0]);
             Assert.Equal("TEST-MIB", batch.Values[0]);
             Assert.Equal(2, lines.Count(l => l.StartsWith("INSERT INTO dbo.EventSource")));
             Assert.Equal(new object[] { "testTrap", "The device's state changed", 100, "testName: $1, testState: $2", "1.3.6.1.4.1.99999", 6, 7, 3 }, batch.Values.Skip(1).Take(8));
@@ -33,6 +33,22 @@ namespace MIBImport.Tests
             Assert.Equal(2, lines.Count(l => l.StartsWith("INSERT INTO dbo.SNMPEventSeverityConfiguration")));
             Assert.Equal(new object[] { "$2", "2", 16 }, batch.Values.Skip(18).Take(3));
             Assert.All(lines.Where(l => l.Contains("@p")), l => Assert.DoesNotContain("'", l));
+        }
+
+        [Fact]
+        public void ImportOfManyTrapsSendsCommandsUnderTheParameterLimit()
+        {
+            var trap = MibParserTests.Parser().readMIBXMLWithLinq(MibParserTests.TestMib, 0, null)[0];
+            trap.Severity = TrapQueries.ByVarbindValue;
+            SqlBatch batch = TrapQueries.ImportMIB("TEST-MIB", Enumerable.Repeat(trap, 400));
+            var commands = batch.ToCommands(null).ToList();
+
+            Assert.True(batch.Values.Count > 2100);
+            Assert.Equal(401, commands.Count);
+            Assert.All(commands, c => Assert.True(c.Parameters.Count < 2100));
+            Assert.EndsWith("SET @EventCategoryId = SCOPE_IDENTITY();", commands[0].CommandText.Trim());
+            Assert.All(commands, c => Assert.Equal(System.Data.ParameterDirection.InputOutput, c.Parameters["@EventCategoryId"].Direction));
+            Assert.StartsWith("DECLARE @EventCategoryId int, @EventSourceId int;", batch.ToScript());
         }
 
         [Fact]

@@ -63,16 +63,18 @@ namespace MIBImport_BLL
         }
 
         /// <summary>
-        /// A new event category named by the MIB's module, with an event source per trap.
+        /// A new event category named by the MIB's module, with an event source per trap. Run, the
+        /// category and each trap are sent as commands of their own, so that none passes SQL
+        /// Server's limit of 2,100 parameters.
         /// </summary>
         public static SqlBatch ImportMIB(string strModuleName, IEnumerable<MibData> objTraps)
         {
-            SqlBatch objBatch = new SqlBatch();
-            objBatch.Add("DECLARE @EventCategoryId int, @EventSourceId int;");
+            SqlBatch objBatch = new SqlBatch("@EventCategoryId", "@EventSourceId");
             objBatch.Add("INSERT INTO dbo.EventCategory (EventCategoryName, IsBuiltIn) VALUES ({0}, 0);", strModuleName);
             objBatch.Add("SET @EventCategoryId = SCOPE_IDENTITY();");
             foreach (MibData objTrap in objTraps)
             {
+                objBatch.NextCommand();
                 AddEventSource(objBatch, objTrap, objTrap.ValueBasedDataActual == null ? null : objTrap.ValueBasedDataActual.SelectMany(v => v));
             }
             return objBatch;
@@ -83,8 +85,7 @@ namespace MIBImport_BLL
         /// </summary>
         public static SqlBatch AddTrap(MibData objTrap)
         {
-            SqlBatch objBatch = new SqlBatch();
-            objBatch.Add("DECLARE @EventCategoryId int, @EventSourceId int;");
+            SqlBatch objBatch = new SqlBatch("@EventCategoryId", "@EventSourceId");
             objBatch.Add("SET @EventCategoryId = {0};", objTrap.EventCategoryId);
             AddEventSource(objBatch, objTrap, null);
             return objBatch;
