@@ -101,7 +101,8 @@ namespace MIBImport_WPFUI
         }
 
         /// <summary>
-        /// The help page of the topic in the language, or in English where the language has none.
+        /// The help page of the topic in the language, or in English where the language has none,
+        /// as a URI path with its spaces escaped, so that "file:///" and it are one argument.
         /// An empty topic gives the help's start page.
         /// </summary>
         public static string GetHelpFileGUID(string strLanguage, string strTopic)
@@ -109,7 +110,7 @@ namespace MIBImport_WPFUI
             string strHelpFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help");
             string strPage = (string.IsNullOrEmpty(strTopic) ? "index" : strTopic) + ".htm";
             string strPath = Path.Combine(strHelpFolder, strLanguage, strPage);
-            return File.Exists(strPath) ? strPath : Path.Combine(strHelpFolder, "en", strPage);
+            return new Uri(File.Exists(strPath) ? strPath : Path.Combine(strHelpFolder, "en", strPage)).AbsolutePath;
         }
 
         public static void LaunchHelp(string strTopic)
