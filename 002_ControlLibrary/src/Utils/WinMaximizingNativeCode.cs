@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Interop;
 
 namespace ControlLibrary.Utils
 {
@@ -36,18 +37,20 @@ namespace ControlLibrary.Utils
         private static extern bool GetMonitorInfo(IntPtr monitor, ref MONITORINFO info);
 
         /// <summary>
-        /// The work area of the monitor that holds most of the window.
+        /// The work area of the monitor that holds most of the window, in WPF units.
         /// </summary>
         public static Rect CalculateCorrectSize(IntPtr hwnd)
         {
             var info = new MONITORINFO();
             info.cbSize = Marshal.SizeOf(typeof(MONITORINFO));
-            if (!GetMonitorInfo(MonitorFromWindow(hwnd, MONITOR_DEFAULTTONEAREST), ref info))
+            HwndSource source = hwnd == IntPtr.Zero ? null : HwndSource.FromHwnd(hwnd);
+            if (source == null || source.CompositionTarget == null || !GetMonitorInfo(MonitorFromWindow(hwnd, MONITOR_DEFAULTTONEAREST), ref info))
             {
                 return SystemParameters.WorkArea;
             }
+            // The monitor's area is in device pixels.
             RECT work = info.rcWork;
-            return new Rect(work.Left, work.Top, work.Right - work.Left, work.Bottom - work.Top);
+            return Rect.Transform(new Rect(work.Left, work.Top, work.Right - work.Left, work.Bottom - work.Top), source.CompositionTarget.TransformFromDevice);
         }
     }
 }
