@@ -80,13 +80,21 @@ namespace MIBImport_WPFUI
                         UpdateStatusbar(ex.Message, (int)Status.error);
                     }
                 }
-                dgTraps.ItemsSource = objTrapsByModule.Values.SelectMany(t => t).ToList();
-                btnImport.IsEnabled = App.IsOMEssentials && dgTraps.Items.Count > 0;
+                ShowTraps();
             }
             finally
             {
                 OperationInProgress(false);
             }
+        }
+
+        /// <summary>
+        /// Lists the traps not yet imported; Import is enabled while there are any.
+        /// </summary>
+        private void ShowTraps()
+        {
+            dgTraps.ItemsSource = objTrapsByModule.Values.SelectMany(t => t).ToList();
+            btnImport.IsEnabled = App.IsOMEssentials && dgTraps.Items.Count > 0;
         }
 
         private void dgTraps_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -122,8 +130,7 @@ namespace MIBImport_WPFUI
             }
             finally
             {
-                dgTraps.ItemsSource = objTrapsByModule.Values.SelectMany(t => t).ToList();
-                btnImport.IsEnabled = App.IsOMEssentials && dgTraps.Items.Count > 0;
+                ShowTraps();
                 OperationInProgress(false);
             }
         }

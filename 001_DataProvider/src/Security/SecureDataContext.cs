@@ -7,23 +7,12 @@ namespace DataProvider.Security
 {
     /// <summary>
     /// The security tables' stored procedures, each returning the rows changed since the given
-    /// timestamp and handing back the newest timestamp. Disposing gives the connection back to
-    /// the ConnectionPool it was checked out of.
+    /// timestamp and handing back the newest timestamp.
     /// </summary>
-    public class SecureDataContext : DataContext
+    public class SecureDataContext : PooledDataContext
     {
-        private readonly SqlConnection _connection;
-
         public SecureDataContext(SqlConnection connection) : base(connection)
         {
-            _connection = connection;
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            base.Dispose(disposing);
-            if (disposing)
-                ConnectionPool.Checkin(_connection);
         }
 
         [Function(Name = "dbo.SecureCategory_SelectByTimestamp")]
