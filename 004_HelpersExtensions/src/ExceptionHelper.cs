@@ -59,10 +59,11 @@ namespace Helpers.Extensions
         [DebuggerStepThrough]
         public static void ThrowToSilverlight(this Exception exception, string errorCode)
         {
-            // With no exception the fault carries an empty message and only the given code.
+            // With no exception the fault carries an empty message and only the given code, if
+            // there is one.
             if (exception == null)
             {
-                throw new FaultException("", new FaultCode(errorCode));
+                throw string.IsNullOrEmpty(errorCode) ? new FaultException("") : new FaultException("", new FaultCode(errorCode));
             }
 
             var content = new Dictionary<string, string>();

@@ -99,6 +99,10 @@ namespace Helpers.Extensions
 								catch
 								{
 								}
+								finally
+								{
+									process.Dispose();
+								}
 							}
 						}
 						catch

@@ -141,9 +141,9 @@ namespace Helpers.Extensions
                 {
                     if (item.Equals(key))
                     {
-                        // AddUnique stops an element matching several keys from being queued
-                        // twice.
-                        itemToRemove.AddUnique(item);
+                        // Every matching element is queued, equal copies included; the break stops
+                        // an element matching several keys from being queued twice.
+                        itemToRemove.Add(item);
                         break;
                     }
                 }

@@ -33,17 +33,17 @@ namespace Helpers.Extensions
 			RawSecurityDescriptor securityDescriptor = new RawSecurityDescriptor(objectSecurity.GetSecurityDescriptorSddlForm(AccessControlSections.Access));
 
 			////grab the ACL to modify.
-			List<CommonAce> denyExplicitAces = new List<CommonAce>();
-			List<CommonAce> denyInheritedAces = new List<CommonAce>();
-			List<CommonAce> inheritedAces = new List<CommonAce>();
-			List<CommonAce> accessExplicitAces = new List<CommonAce>();
-			List<CommonAce> accessInheritedAces = new List<CommonAce>();
+			List<GenericAce> denyExplicitAces = new List<GenericAce>();
+			List<GenericAce> denyInheritedAces = new List<GenericAce>();
+			List<GenericAce> inheritedAces = new List<GenericAce>();
+			List<GenericAce> accessExplicitAces = new List<GenericAce>();
+			List<GenericAce> accessInheritedAces = new List<GenericAce>();
 
 			AceEnumerator ae = securityDescriptor.DiscretionaryAcl.GetEnumerator();
 			while (ae.MoveNext())
 			{
-				////intentional cast to ACE because we do not want a clone but the actual object.
-				CommonAce ace = (CommonAce)ae.Current;
+				////the actual object, not a clone; object ACEs are not CommonAce, so no cast is made.
+				GenericAce ace = ae.Current;
 
 				// Inherited ACEs go in one bucket, whatever their type, and keep their relative
 				// order at the end of the list.

@@ -42,9 +42,8 @@ namespace Helpers.Extensions
 			{
 				string driverPath = null;
 
-				// CreateSubKey opens the driver key, or creates it if missing, so a null here
-				// means it could not be opened or created.
-				using (RegistryKey driverBase = localMachineHive.CreateSubKey(ODBCINST_INI_REG_PATH + driverName))
+				// The driver key is only read, so a null here means the driver is not installed.
+				using (RegistryKey driverBase = localMachineHive.OpenSubKey(ODBCINST_INI_REG_PATH + driverName))
 				{
 					if (driverBase == null)
 					{
@@ -74,7 +73,7 @@ namespace Helpers.Extensions
 						throw new OdbcSetupException("ODBC Registry key for DSN was not created");
 					}
 
-					dsn.SetValue("Database", database);
+					dsn.SetValue("Database", database ?? string.Empty);
 					dsn.SetValue("Description", description);
 					dsn.SetValue("Driver", driverPath);
 					// Records the account that ran this call.
@@ -147,7 +146,8 @@ namespace Helpers.Extensions
 
 				// A DSN counts as existing only by its entry in the list, whether or not its own
 				// key exists.
-				return !(odbcDriverObject.GetValue(dsnName) == null);
+				using (odbcDriverObject)
+					return !(odbcDriverObject.GetValue(dsnName) == null);
 			}
 		}
 
@@ -167,6 +167,7 @@ namespace Helpers.Extensions
 				}
 
 				string[] valueNames = odbcDriverHive.GetValueNames();
+				odbcDriverHive.Dispose();
 
 				List<string> validNames = new List<string>();
 

@@ -130,6 +130,9 @@ namespace Helpers.Extensions
                         process.Start();
 
                         process.BeginErrorReadLine();
+                        // Standard output is read and dropped, so a child that writes much never
+                        // blocks on a full pipe.
+                        process.BeginOutputReadLine();
 
                         if (!process.WaitForExit(milliseconds))
                         {

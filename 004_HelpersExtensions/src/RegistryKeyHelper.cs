@@ -261,8 +261,14 @@ namespace Helpers.Extensions
                 }
 
                 // Skips the write when the stored value already matches, so the registry is not
-                // touched without a change.
-                int? currentValue = key.GetValueAsInt32(valueName);
+                // touched without a change. A stored value that is no 32-bit number is overwritten.
+                int? currentValue = null;
+                try
+                {
+                    currentValue = key.GetValueAsInt32(valueName);
+                }
+                catch (FormatException) { }
+                catch (OverflowException) { }
                 if (currentValue.HasValue && (currentValue.Value == value))
                     return;
 

@@ -25,7 +25,8 @@ namespace Helpers.Extensions
                         : string.Empty;
             }
 
-            return true;
+            // Only a certificate that passed every check is trusted.
+            return sslPolicyErrors == SslPolicyErrors.None;
         }
     }
 }

@@ -229,9 +229,9 @@ namespace Helpers.Extensions
 
 					try
 					{
-						// The bracketed name, such as "[Sales]", is passed as the history key, and
+						// The name without its brackets, such as "Sales", is the history key, and
 						// single quotes are doubled so they fit inside the N'' literal.
-						sqlCommand.CommandText = "EXEC msdb.dbo.sp_delete_database_backuphistory @database_name = N'" + databaseName.Replace("'", "''") + "' ";
+						sqlCommand.CommandText = "EXEC msdb.dbo.sp_delete_database_backuphistory @database_name = N'" + databaseName.Substring(1, databaseName.Length - 2).Replace("'", "''") + "' ";
 						sqlCommand.ExecuteNonQuery();
 					}
 					catch (Exception) { }

@@ -359,12 +359,12 @@ namespace Helpers.Extensions {
                 return 1;
             }
             // Within one architecture, an instance without a version orders before one that has a
-            // version.
+            // version, and two without a version are equal.
             if ((_version == null) || (other._version == null)) {
                 if (other._version != null) {
                     return -1;
                 }
-                return 1;
+                return (_version == null) ? 0 : 1;
             }
             // Version treats an undefined component as smaller than zero, so 10.0.2531 sorts
             // before 10.0.2531.0.
@@ -571,14 +571,15 @@ namespace Helpers.Extensions {
                 return base.ToString();
             }
             // Only major, minor and build are shown: name "SQLEXPRESS", SP 2 and version
-            // 10.50.4000.0 give "SQLEXPRESS (SP2) - 10.50.4000".
+            // 10.50.4000.0 give "SQLEXPRESS (SP2) - 10.50.4000". A version without a build, such
+            // as 10.50, is shown with its two parts.
             return
                 string.Format(
                     CultureInfo.CurrentCulture,
                     "{0} (SP{1}) - {2}",
                     _name,
                     _servicePack,
-                    _version.ToString(3));
+                    _version.ToString(_version.Build < 0 ? 2 : 3));
         } // method ToString
     } // class SqlServerInfo
 } // namespace

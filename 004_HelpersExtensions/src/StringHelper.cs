@@ -55,10 +55,9 @@ namespace Helpers.Extensions
                 // REFERENCE: http://msdn2.microsoft.com/en-us/library/01escwtf.aspx
                 if (_cachedPhoneNumber10Regex == null)
                 {
-                    // This pattern has no anchors, so IsMatch succeeds when a number appears
-                    // anywhere in the text. "call 555-1234 now" matches, because the area code
-                    // group is optional.
-                    _cachedPhoneNumber10Regex = new Regex(@"((\(\d{3}\) ?|(\d{3}-))?\d{3}-\d{4}");
+                    // Anchored at both ends, and the area code is required, so the whole text
+                    // must be one ten-digit number.
+                    _cachedPhoneNumber10Regex = new Regex(@"^(\(\d{3}\) ?|\d{3}-?)\d{3}-?\d{4}$");
                 }
                 return _cachedPhoneNumber10Regex;
             }
@@ -76,9 +75,8 @@ namespace Helpers.Extensions
                 // REFERENCE: http://msdn2.microsoft.com/en-us/library/01escwtf.aspx
                 if (_cachedSocialSecurityNumberRegex == null)
                 {
-                    // There are no anchors, so any 3-2-4 digit run inside longer text matches.
-                    // "x123-45-67890" still passes.
-                    _cachedSocialSecurityNumberRegex = new Regex(@"\d{3}-\d{2}-\d{4}");
+                    // Anchored at both ends, so the whole text must be the 3-2-4 digit number.
+                    _cachedSocialSecurityNumberRegex = new Regex(@"^\d{3}-\d{2}-\d{4}$");
                 }
                 return _cachedSocialSecurityNumberRegex;
             }
@@ -116,9 +114,8 @@ namespace Helpers.Extensions
                 // REFERENCE: http://msdn2.microsoft.com/en-us/library/01escwtf.aspx
                 if (_cachedZipCodeRegex == null)
                 {
-                    // The match is unanchored, so the first five digits of a longer number also
-                    // match. "123456" passes.
-                    _cachedZipCodeRegex = new Regex(@"\d{5}(-\d{4})?");
+                    // Anchored at both ends, so the whole text must be the zip code.
+                    _cachedZipCodeRegex = new Regex(@"^\d{5}(-\d{4})?$");
                 }
                 return _cachedZipCodeRegex;
             }
@@ -304,14 +301,15 @@ namespace Helpers.Extensions
         /// If the period appears as the rightmost character then it should continue to the end of the string.
         /// If not then the starting process is repeated one step forward.
         /// </remarks>
-        private static String FQDNADDRESS_PATTERN = @"(?=^.{1,254}$)(^(?:(?!\d+\.)[a-zA-Z0-9_\-]{1,63}\.?)+(?:[a-zA-Z]{2,})$)";
+        private static String FQDNADDRESS_PATTERN = @"(?=^.{1,254}$)(^(?:(?:(?!\d+\.)[a-zA-Z0-9_\-]{1,63}\.)+[a-zA-Z0-9_\-]*|[a-zA-Z0-9_\-]+)(?:[a-zA-Z]{2,})$)";
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Fqdn")]
         public static bool IsFqdnAddress(this string address)
         {
             // A new Regex is built on each call, unlike the cached patterns above. The lookahead
-            // limits the total length to 1 to 254 characters. Each label is 1 to 63 characters and
-            // may not be an all-digit label followed by a dot. The name must end in at least two
+            // limits the total length to 1 to 254 characters. Each label before a dot is 1 to 63
+            // characters and may not be all digits; a label only ends at a dot, so a rejected name
+            // fails without trying every split of its letters. The name must end in at least two
             // letters.
             Regex fqdnRegex = new Regex(FQDNADDRESS_PATTERN);
             Match m = fqdnRegex.Match(address);
@@ -476,9 +474,10 @@ namespace Helpers.Extensions
         /// </summary>
         public static bool IsValidDisplayName(this string text)
         {
-            // The pattern may match zero groups, so "" returns true. A null input throws inside
-            // Regex.Match. A name may not end in '-' or '_'.
-            Regex r = new Regex(@"^([a-zA-Z0-9-_ ]*[a-zA-Z0-9 ])*$");
+            // The group is optional, so "" returns true. A null input throws inside Regex.Match.
+            // A name may not end in '-' or '_'. One group takes the whole name, so a rejected
+            // name fails in linear time.
+            Regex r = new Regex(@"^([a-zA-Z0-9-_ ]*[a-zA-Z0-9 ])?$");
             Match m = r.Match(text);
             return m.Success;
         }
@@ -553,13 +552,14 @@ namespace Helpers.Extensions
                 throw new ArgumentNullException("text");
             }
 
-            // The order matters. "&&" is first parked as the marker "amp;", then single '&'s are
-            // dropped, then the marker turns back into '&'. "A&&B&C" gives "A&BC". Text that
-            // already contains "amp;" also becomes '&'.
-            text = text.Replace("&&", @"amp;");
-            text = text.Replace("&", String.Empty);
-            text = text.Replace(@"amp;", "&");
-            return text;
+            // The text is split at each "&&", single '&'s are dropped from the parts, and the parts
+            // are joined with '&'. "A&&B&C" gives "A&BC", and other text is kept as it is.
+            string[] parts = text.Split(new[] { "&&" }, StringSplitOptions.None);
+            for (int i = 0; i < parts.Length; i++)
+            {
+                parts[i] = parts[i].Replace("&", String.Empty);
+            }
+            return string.Join("&", parts);
         }
 
 		private static Regex _removeSpecialCharactersRegex = null;
@@ -863,12 +863,12 @@ namespace Helpers.Extensions
 
         public static decimal? ToDecimal(this string text)
         {
-            // Dashes are stripped, so "-5.2" parses as 5.2 and never as a negative number.
-            // TryParse uses the current culture's decimal separator.
-            string value = ToNumeric(text, false, true);
+            // Digits, dashes and dots are kept, so "-5.2" parses as -5.2. The dot is the decimal
+            // separator whatever the current culture.
+            string value = ToNumeric(text, true, true);
 
             decimal result = 0;
-            if (decimal.TryParse(value, out result) == false)
+            if (decimal.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out result) == false)
             {
                 return null;
             }
@@ -906,12 +906,12 @@ namespace Helpers.Extensions
 
         public static int? ToInt(this string text)
         {
-            // Every non-digit is dropped first. "-12" becomes 12, and "1.5" becomes 15. Values
-            // beyond int range give null.
-            string value = ToNumericText(text);
+            // Every character but digits, dashes and dots is dropped first. "-12" becomes -12,
+            // while "1.5" is no int and gives null, as do values beyond int range.
+            string value = ToNumeric(text, true, true);
 
             int result = 0;
-            if (int.TryParse(value, out result) == false)
+            if (int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) == false)
             {
                 return null;
             }
@@ -960,12 +960,12 @@ namespace Helpers.Extensions
 
         public static long? ToLong(this string text)
         {
-            // This has the same digit-only stripping as ToInt, so the sign and decimal point are
-            // lost.
-            string value = ToNumericText(text);
+            // This keeps the sign and decimal point as ToInt does, so "-7" gives -7 and "1.5"
+            // gives null.
+            string value = ToNumeric(text, true, true);
 
             long result = 0;
-            if (long.TryParse(value, out result) == false)
+            if (long.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) == false)
             {
                 return null;
             }
@@ -1083,11 +1083,11 @@ namespace Helpers.Extensions
                 return null;
             }
 
-            // The text is encoded as ASCII, so non-ASCII characters become '?'.
-            using (var ms = new MemoryStream(Encoding.ASCII.GetBytes(xmlText)))
+            // The text is read as text, so non-ASCII characters are kept.
+            using (var reader = new StringReader(xmlText))
             {
                 var serializer = new XmlSerializer(newType);
-                return serializer.Deserialize(ms);
+                return serializer.Deserialize(reader);
             }
         }
 

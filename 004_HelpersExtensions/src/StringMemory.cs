@@ -51,9 +51,9 @@ namespace Helpers.Extensions
             // to agree on one name.
             _mutexName = name + "Mutex";
             _maxLength = maxLength;
-            // For example, maxLength 100 gives a 240-byte map. The extra 40 bytes hold the record
+            // For example, maxLength 100 gives a 340-byte map. The extra 40 bytes hold the record
             // header, id and flag.
-            var capacity = 40 + maxLength * 2; // maxLength * 2 = bytes used per character
+            var capacity = 40 + maxLength * 3; // maxLength * 3 = the most UTF-8 bytes that BinaryWriter writes per character
             bool mutexCreated;
             // Full control for the World SID lets processes running under other accounts open the
             // same mutex.
@@ -214,6 +214,9 @@ namespace Helpers.Extensions
                 }
                 catch (AbandonedMutexException)
                 {
+                    // The wait that reports the abandoned mutex has already taken it; waiting
+                    // again would take it twice while the caller releases it once.
+                    return;
                 }
 
                 Thread.Sleep(100); // give the "other thread" up to 100 milliseconds to release the mutex
@@ -247,9 +250,13 @@ namespace Helpers.Extensions
                     while (index < textLength)
                     {
                         var isEndOfMessage = (textLength - index) <= _maxLength;
-                        var chunk = text.Substring(index, Math.Min(textLength - index, _maxLength));
+                        var chunkLength = Math.Min(textLength - index, _maxLength);
+                        // A surrogate pair is not split between two chunks.
+                        if (!isEndOfMessage && char.IsHighSurrogate(text[index + chunkLength - 1]))
+                            chunkLength--;
+                        var chunk = text.Substring(index, chunkLength);
                         Write(chunk, timeout, mutex, isEndOfMessage);
-                        index = index + _maxLength;
+                        index = index + chunkLength;
                     }
                 }
             }

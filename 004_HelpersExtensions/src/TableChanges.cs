@@ -142,9 +142,10 @@ namespace Helpers.Extensions
 			{
 				foreach (var item in _addedOrUpdated)
 				{
-					// This compares the item itself to the key, so a key is only removed when T's
-					// Equals treats an item as equal to a TKey.
-					if (item.Equals(deletedKey) == false)
+					// A row is matched to a key through T's IEquatable<TKey>, as RemoveRange does;
+					// without it, only T's Equals can treat an item as equal to a TKey.
+					var equatableItem = item as IEquatable<TKey>;
+					if ((equatableItem != null ? equatableItem.Equals(deletedKey) : item.Equals(deletedKey)) == false)
 						continue;
 
 					itemsToRemove.AddUnique(deletedKey);

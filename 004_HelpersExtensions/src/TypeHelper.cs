@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
@@ -55,6 +56,7 @@ namespace Helpers.Extensions
 			}
 
 			BinaryFormatter serializer = new BinaryFormatter();
+			serializer.Binder = new RequestedTypeBinder(type);
 			using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
 			{
 				return serializer.Deserialize(fileStream);
@@ -88,6 +90,57 @@ namespace Helpers.Extensions
 				return serializer.ReadObject(fileStream);
 			}
 		}
+		#endregion
+
+		#region Private Classes
+
+		/// <summary>
+		/// Binds only the requested type, the types that its fields reach, generic types built from
+		/// those, and types derived from them (object aside); a file that names any other type is
+		/// refused before that type is created.
+		/// </summary>
+		private sealed class RequestedTypeBinder : SerializationBinder
+		{
+			private readonly HashSet<Type> _allowedTypes = new HashSet<Type>();
+
+			public RequestedTypeBinder(Type type)
+			{
+				Allow(type);
+			}
+
+			private void Allow(Type type)
+			{
+				if (type == null || !_allowedTypes.Add(type))
+				{
+					return;
+				}
+				Allow(type.BaseType);
+				Allow(type.GetElementType());
+				foreach (Type argument in type.GetGenericArguments())
+				{
+					Allow(argument);
+				}
+				foreach (FieldInfo field in type.FieldInfoByName(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Values)
+				{
+					Allow(field.FieldType);
+				}
+			}
+
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName, false);
+				if (type == null ||
+					!(_allowedTypes.Contains(type) ||
+					  (type.IsGenericType && type.GetGenericArguments().All(_allowedTypes.Contains)) ||
+					  _allowedTypes.Any(allowed => allowed != typeof(object) && allowed.IsAssignableFrom(type))))
+				{
+					throw new SerializationException(string.Format("The file holds the type '{0}', which the requested type does not reach.", typeName));
+				}
+				Allow(type);
+				return type;
+			}
+		}
+
 		#endregion
 	}
 }

@@ -257,7 +257,8 @@ namespace Helpers.VisualStudio
 
         public override string ToString()
         {
-            return _uri.AbsolutePath;
+            // A relative IIS URL has no absolute path, so its own text is shown.
+            return _uri == null ? string.Empty : _uri.IsAbsoluteUri ? _uri.AbsolutePath : _uri.OriginalString;
         }
     }
 }
