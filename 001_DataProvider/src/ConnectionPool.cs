@@ -121,12 +121,13 @@ namespace DataProvider
         /// </summary>
         private static void KillConnection(System.Timers.Timer checkoutTimer)
         {
+            SqlConnection sqlConnection = null;
             lock (_lockForLoad)
                 try
                 {
                     if (checkoutTimer == null) throw new ArgumentNullException(@"checkoutTimer");
                     checkoutTimer.Stop();
-                    SqlConnection sqlConnection = null;
+                    checkoutTimer.Dispose();
                     foreach (var connectionInUse in _connectionsInUse)
                         if (connectionInUse.Value == checkoutTimer)
                         {
@@ -142,9 +143,10 @@ namespace DataProvider
                 }
                 finally
                 {
-                    // The replacement is added even when the lookup fails, so the pool size never
-                    // shrinks.
-                    _connections.Add(Security.Database.OpenSqlConnection()); // always add so that we don't lose any connections
+                    // A replacement is added only for a connection that was still in use; one that
+                    // was already checked in keeps its place, so the pool keeps its size.
+                    if (sqlConnection != null)
+                        _connections.Add(Security.Database.OpenSqlConnection());
                 }
         }
 
@@ -209,7 +211,8 @@ namespace DataProvider
                     _connections = new List<SqlConnection>();
                 if (_connectionsInUse == null)
                     _connectionsInUse = new Dictionary<SqlConnection, System.Timers.Timer>();
-                for (var i = 0; i < _totalConnectionsToOpen; i++)
+                // Starts from the connections a failed earlier Load already opened.
+                for (var i = _connections.Count; i < _totalConnectionsToOpen; i++)
                     _connections.Add(Security.Database.OpenSqlConnection());
                 _isDisposed = false;
                 _isLoaded = true;

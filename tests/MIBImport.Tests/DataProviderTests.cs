@@ -34,6 +34,11 @@ namespace MIBImport.Tests
             Assert.False(Valid("Device.Color = 'red'"));
             Assert.False(Valid("Device.DeviceName > 'a'"));
             Assert.False(Valid("Device.DeviceName LIKE 'web'"));
+            Assert.False(Valid("Device.DeviceName = 'web01' ; DELETE FROM Device"));
+            Assert.False(Valid("Device.DeviceType = '3'"));
+            Assert.False(Valid("Device.DeviceType = '2' ; DELETE FROM Device"));
+            Assert.True(Valid("Device.DeviceId In (SELECT DeviceId FROM Device WHERE DeviceName LIKE '%web%')"));
+            Assert.False(Valid("Device.DeviceId In (SELECT Secret FROM Accounts WHERE Secret LIKE '%a%')"));
         }
 
         [Fact]
@@ -42,6 +47,7 @@ namespace MIBImport.Tests
             Assert.True(Valid("Device.DeviceName LIKE 'web%' AND Device.DeviceType = '2' OR Device.ServiceTag = 'ABC123'"));
             Assert.False(Valid("Device.DeviceName = 'a' AND Device.Color = 'x'"));
             Assert.False(Valid("Device.Color = 'x' OR Device.DeviceName = 'a'"));
+            Assert.True(Valid("Device.DeviceName = 'ORACLE AND CO' AND Device.DeviceType = '4'"));
         }
 
         [Fact]
@@ -79,6 +85,11 @@ namespace MIBImport.Tests
             RSAEncryption.RSAPublicKey = null;
             RSAEncryption.RSAPrivateKey = otherPrivate;
             Assert.Equal("handed", RSAEncryption.Decrypt(cipher));
+
+            RSAEncryption.RSAPrivateKey = null;
+            RSAEncryption.RSAPublicKey = otherPublic;
+            string longText = new string('x', 500);
+            Assert.Equal(longText, RSAEncryption.Decrypt(RSAEncryption.Encrypt(longText), otherPrivate));
         }
 
         [Fact]

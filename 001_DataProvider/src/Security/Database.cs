@@ -65,14 +65,16 @@ namespace DataProvider.Security
 
         /// <summary>
         /// Double-checked lazy load. The first check skips the lock once settings are read. The
-        /// second check covers a thread that loaded them while this one waited.
+        /// second check covers a thread that loaded them while this one waited. The lock is the
+        /// one OpenSqlConnection holds, so a read never blanks the credentials that a connection
+        /// is being built from.
         /// </summary>
         internal static String Entropy
         {
             get
             {
                 if (_isInitialized) return _entropy;
-                lock (_lockForEntropy)
+                lock (_lockForOpenSqlConnection)
                 {
                     if (_isInitialized) return _entropy;
                     ReadRegistrySettings();
@@ -106,7 +108,7 @@ namespace DataProvider.Security
                 // reported as not local.
                 foreach (var ipAddress in Dns.GetHostAddresses(""))
                     if (ipAddress.AddressFamily == AddressFamily.InterNetwork)
-                        if (serverName.StartsWith(ipAddress.ToString(), StringComparison.OrdinalIgnoreCase))
+                        if (serverName.Split('\\', ',')[0].Trim().Equals(ipAddress.ToString(), StringComparison.OrdinalIgnoreCase))
                             return true;
                 return false;
             }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Helpers.Extensions;
@@ -57,8 +59,13 @@ namespace DataProvider.Security
             using (var RSA = new RSACryptoServiceProvider(_keySize))
             {
                 RSA.FromXmlString(publicKey);
-                var cypher = RSA.Encrypt(data, true);
-                var output = Convert.ToBase64String(cypher);
+                // OAEP takes at most KeySize / 8 - 42 bytes at a time, so longer input is
+                // encrypted block by block; input that fits one block gives the same single block.
+                var blockSize = RSA.KeySize / 8 - 42;
+                var cypher = new List<byte>();
+                for (var index = 0; index < data.Length; index += blockSize)
+                    cypher.AddRange(RSA.Encrypt(data.Skip(index).Take(blockSize).ToArray(), true));
+                var output = Convert.ToBase64String(cypher.ToArray());
                 return output;
             }
         }
@@ -77,8 +84,12 @@ namespace DataProvider.Security
             using (var RSA = new RSACryptoServiceProvider(_keySize))
             {
                 RSA.FromXmlString(privateKey);
-                var plain = RSA.Decrypt(data, true);
-                var output = Encoding.UTF8.GetString(plain);
+                // Each encrypted block is KeySize / 8 bytes long.
+                var blockSize = RSA.KeySize / 8;
+                var plain = new List<byte>();
+                for (var index = 0; index < data.Length; index += blockSize)
+                    plain.AddRange(RSA.Decrypt(data.Skip(index).Take(blockSize).ToArray(), true));
+                var output = Encoding.UTF8.GetString(plain.ToArray());
                 return output;
             }
         }

@@ -900,9 +900,14 @@ namespace DataProvider.Security.QueryValidation
 
         public bool ValidateQuery(string query)
         {
-            _queryString = query;
-            bool retVal = parseQueryString();
-            return retVal;
+            // The one instance is shared, so a query is validated to its end before the next one
+            // takes _queryString.
+            lock (InstanceLOCK)
+            {
+                _queryString = query;
+                bool retVal = parseQueryString();
+                return retVal;
+            }
         }
 
         private bool IsSimpleQuery(string query)
@@ -963,8 +968,8 @@ namespace DataProvider.Security.QueryValidation
                 index = DeviceSearchManager.Instance.GetIndexForCustomQuery(tmpQuery.Trim());
                 if (index >= 0)
                 {
-                    indexAND = tmpQuery.Substring(index).IndexOf("AND");
-                    indexOR = tmpQuery.Substring(index).IndexOf("OR");
+                    indexAND = IndexOfConnector(tmpQuery.Substring(index), "AND");
+                    indexOR = IndexOfConnector(tmpQuery.Substring(index), "OR");
                     opString = computeLogicalOperator(indexAND, indexOR, out opIndex);
                     if (opIndex != -1)
                     {
@@ -973,8 +978,8 @@ namespace DataProvider.Security.QueryValidation
                 }
                 else
                 {
-                    indexAND = tmpQuery.IndexOf("AND");
-                    indexOR = tmpQuery.IndexOf("OR");
+                    indexAND = IndexOfConnector(tmpQuery, "AND");
+                    indexOR = IndexOfConnector(tmpQuery, "OR");
                     opString = computeLogicalOperator(indexAND, indexOR, out opIndex);
                 }
                 if (opIndex > -1)
@@ -1050,7 +1055,10 @@ namespace DataProvider.Security.QueryValidation
                         {
                             where = where + ' ' + swords[i];
                         }
-                        if (parseWhereClause(where))
+                        // The subquery's closing parenthesis follows its quoted value.
+                        if (where.EndsWith(")"))
+                            where = where.Substring(0, where.Length - 1);
+                        if (targetColumn != null && parseWhereClause(where))
                         {
                             return true;
                         }
@@ -1108,8 +1116,9 @@ namespace DataProvider.Security.QueryValidation
                                       string enumVal = ssplit[1];
 
                         Enum cEnum = tcolumn.getEnumForValue(enumVal);
-                        
-                        return true;
+
+                        // The value must be one of the column's enums, and nothing may follow it.
+                        return cEnum != null && ssplit[2].Trim().Length == 0;
                     }
 
                     whereClause = cname.Substring(toplev).Trim();
@@ -1144,6 +1153,9 @@ namespace DataProvider.Security.QueryValidation
             string[] ssplit = null;
 
             ssplit = whereClause.Split('\'');
+            // One quoted value, with nothing after its closing quote.
+            if (ssplit.Length != 3 || ssplit[2].Trim().Length != 0)
+                return false;
             string value = ssplit[1];
             bool retVal = false;
             if (value.StartsWith("%") && value.EndsWith("%"))
@@ -1166,6 +1178,22 @@ namespace DataProvider.Security.QueryValidation
                 }
             }
             return retVal;
+        }
+
+        /// <summary>
+        /// The index of the connector as a word of its own outside quoted values, or -1.
+        /// </summary>
+        private static int IndexOfConnector(string query, string connector)
+        {
+            bool isQuoted = false;
+            for (int i = 0; i < query.Length; i++)
+            {
+                if (query[i] == '\'')
+                    isQuoted = !isQuoted;
+                else if (!isQuoted && string.CompareOrdinal(query, i, " " + connector + " ", 0, connector.Length + 2) == 0)
+                    return i + 1;
+            }
+            return -1;
         }
 
         private string computeLogicalOperator(int indexAND, int indexOR, out int index)
