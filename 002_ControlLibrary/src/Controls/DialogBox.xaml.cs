@@ -289,27 +289,31 @@ namespace ControlLibrary.Controls
                 // client area.
                 mainWindowSrc.CompositionTarget.BackgroundColor = Color.FromArgb(0, 0, 0, 0);
 
-                var g = System.Drawing.Graphics.FromHwnd(mainWindowPtr);
-
-                float dpiX = g.DpiX;
+                float dpiX, dpiY;
+                using (var g = System.Drawing.Graphics.FromHwnd(mainWindowPtr))
+                {
+                    dpiX = g.DpiX;
+                    dpiY = g.DpiY;
+                }
 
                 // Extend the Glass effect to whole window.
                 MARGINS margins = new MARGINS();
-                // Each margin is half the width in device pixels, so left and right together span
-                // the window. Example: ActualWidth 400 at 144 DPI gives 200 * 1.5 = 300.
-                // Convert.ToInt32 rounds halves to even, so 300.5 becomes 300.
+                // Left and right are each half the width, top and bottom each half the height, in
+                // device pixels, so together they span the window. Example: ActualWidth 400 at
+                // 144 DPI gives 200 * 1.5 = 300. Convert.ToInt32 rounds halves to even, so 300.5
+                // becomes 300.
                 margins.cxLeftWidth = Convert.ToInt32(((this.ActualWidth / 2) * (dpiX / 96)));
                 margins.cxRightWidth = Convert.ToInt32(((this.ActualWidth / 2) * (dpiX / 96)));
-                margins.cyTopHeight = Convert.ToInt32(((this.ActualWidth / 2) * (dpiX / 96)));
-                margins.cyBottomHeight = Convert.ToInt32(((this.ActualWidth / 2) * (dpiX / 96)));
+                margins.cyTopHeight = Convert.ToInt32(((this.ActualHeight / 2) * (dpiY / 96)));
+                margins.cyBottomHeight = Convert.ToInt32(((this.ActualHeight / 2) * (dpiY / 96)));
 
                 int hr = DwmExtendFrameIntoClientArea(mainWindowSrc.Handle, ref margins);
             }
             catch (DllNotFoundException)
             {
-                // Reached where DwmApi.dll is absent. This paints the application's main window,
-                // not this dialog.
-                Application.Current.MainWindow.Background = Brushes.White;
+                // Reached where DwmApi.dll is absent. This paints the dialog, which glass would
+                // otherwise show through.
+                this.Background = Brushes.White;
             }
         }
     }

@@ -33,6 +33,7 @@ namespace ControlLibrary.Controls
 
         protected override void OnOpened(EventArgs e)
         {
+            base.OnOpened(e);
         }
 
         #endregion Protected Methods

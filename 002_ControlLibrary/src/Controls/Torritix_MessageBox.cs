@@ -365,8 +365,10 @@ namespace ControlLibrary.Controls
             _result = MessageBoxResult.None;
             _dialogBox = new DialogBox();
 
-            // The main window becomes the owner, so the message box stays above it.
-            _dialogBox.Owner = Application.Current.MainWindow;
+            // The main window becomes the owner, so the message box stays above it. Shown before
+            // any other window, the dialog is the main window itself and has no owner.
+            if (Application.Current.MainWindow != _dialogBox)
+                _dialogBox.Owner = Application.Current.MainWindow;
             _dialogBox.Content = messageBoxText;
             // Every Show overload overwrites this after CreateDialog returns.
             _dialogBox.SizeToContent = SizeToContent.WidthAndHeight;
