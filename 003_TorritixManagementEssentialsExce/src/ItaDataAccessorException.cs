@@ -33,12 +33,20 @@ namespace Torritix.ManagementEssentials.Exceptions
         public ItaDataAccessorException() { }
         public ItaDataAccessorException(string message) : base(message) { }
         [SecuritySafeCritical]
-        protected ItaDataAccessorException(SerializationInfo info, StreamingContext context) : base(info, context) { }
+        protected ItaDataAccessorException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            ID = info.GetInt32("ID");
+            RequestXml = info.GetString("RequestXml");
+            ResponseXml = info.GetString("ResponseXml");
+        }
         public ItaDataAccessorException(string message, Exception innerException) : base(message, innerException) { }
 
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
+            info.AddValue("ID", ID);
+            info.AddValue("RequestXml", RequestXml);
+            info.AddValue("ResponseXml", ResponseXml);
         }
 
         /// <summary>
