@@ -28,14 +28,13 @@ namespace MIBImport_WPFUI
         #region IMPORT NET-SNMP MIB Parser / Internal Function
 
         // C Functions
+        // The functions whose mangled names return "PEB_W" or "PEBD" return a const string that
+        // the parser owns: it comes back as an IntPtr that Marshal.PtrToStringUni or
+        // PtrToStringAnsi copies, so the marshaler never frees it.
         [DllImport("MIBParser.dll", EntryPoint = "?ValidateImports@@YAPEB_WPEBD@Z", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
-        
-        [return: MarshalAs(UnmanagedType.LPWStr)]
-        public static extern string ValidateImports([In, MarshalAs(UnmanagedType.LPStr)] string strFilePath);
+        public static extern IntPtr ValidateImports([In, MarshalAs(UnmanagedType.LPStr)] string strFilePath);
         [DllImport("MIBParser.dll", EntryPoint = "?ValidateMIBFileContents@@YAPEB_WPEBD@Z", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
-
-        [return: MarshalAs(UnmanagedType.LPWStr)]
-        public static extern string ValidateMIBFileContents([In, MarshalAs(UnmanagedType.LPStr)] string strFilePath);
+        public static extern IntPtr ValidateMIBFileContents([In, MarshalAs(UnmanagedType.LPStr)] string strFilePath);
         [DllImport("MIBParser.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Ansi)]
         [return: MarshalAs(UnmanagedType.LPStr)]
         public static extern string CParseMIBFileToXML([In, MarshalAs(UnmanagedType.LPStr)] string strFilePath);
@@ -43,13 +42,10 @@ namespace MIBImport_WPFUI
         public static extern void AddReferenceMIBDir([In, MarshalAs(UnmanagedType.LPStr)] string MibDirPath);
 
         [DllImport("MIBParser.dll", EntryPoint = "?ExtractV1andV2TypeTrapsFromMIBFileToXML@@YAPEB_WPEBD@Z", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Unicode)]
-
-        [return: MarshalAs(UnmanagedType.LPWStr)]
-        public static extern string ExtractV1andV2TypeTrapsFromMIBFileToXML([In, MarshalAs(UnmanagedType.LPStr)] string MibFilePath);
+        public static extern IntPtr ExtractV1andV2TypeTrapsFromMIBFileToXML([In, MarshalAs(UnmanagedType.LPStr)] string MibFilePath);
 
         [DllImport("MIBParser.dll", EntryPoint = "?ParseMIBFileToXML@@YAPEB_WPEBD@Z", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.Unicode)]
-        [return: MarshalAs(UnmanagedType.LPWStr)]
-        public static extern string ParseMIBFileToXML([In, MarshalAs(UnmanagedType.LPStr)] string strFilePath);
+        public static extern IntPtr ParseMIBFileToXML([In, MarshalAs(UnmanagedType.LPStr)] string strFilePath);
 
         [DllImport("MIBParser.dll", EntryPoint = "?RestartMIBParser@@YAXXZ", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
         public static extern bool RestartMIBParser();
@@ -68,8 +64,7 @@ namespace MIBImport_WPFUI
         [DllImport("MIBParser.dll", EntryPoint = "?SetReferenceMIBDir@@YAXPEBD@Z", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
         public static extern void SetReferenceMIBDir([In, MarshalAs(UnmanagedType.LPStr)] string MibFilePath);
         [DllImport("MIBParser.dll", EntryPoint = "?GetReferenceMIBDir@@YAPEBDXZ", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
-        [return: MarshalAs(UnmanagedType.LPStr)]
-        public static extern string GetReferenceMIBDir();
+        public static extern IntPtr GetReferenceMIBDir();
 
         [DllImport("MIBParser.dll", EntryPoint = "?InitializeNetSNMPRelatedData@@YAXXZ", CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi)]
         public static extern bool InitializeNetSNMPRelatedData();
@@ -136,7 +131,7 @@ namespace MIBImport_WPFUI
                 {
                     // Here will Extract the Traps from the Parsed MIB/ Notification Type from Parsed MIB - Start
 
-                    string strResult2 = ExtractV1andV2TypeTrapsFromMIBFileToXML(strMIBFilename);
+                    string strResult2 = Marshal.PtrToStringUni(ExtractV1andV2TypeTrapsFromMIBFileToXML(strMIBFilename));
                     // Notifications and traps both come from this one XML document.
                     XElement trapElements = XElement.Parse(strResult2);
                     // Reset before the notification pass; each Variables element resets it again

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 
 namespace MIBImport_WPFUI
@@ -20,7 +21,7 @@ namespace MIBImport_WPFUI
         /// </summary>
         public static string ValidateMIBFile(string strFilePath)
         {
-            return MIBImportUsingNetSNMPLibrary.ValidateMIBFileContents(strFilePath);
+            return Marshal.PtrToStringUni(MIBImportUsingNetSNMPLibrary.ValidateMIBFileContents(strFilePath));
         }
 
         /// <summary>
@@ -39,7 +40,7 @@ namespace MIBImport_WPFUI
 
         public static string GetReferenceMIBDir()
         {
-            return MIBImportUsingNetSNMPLibrary.GetReferenceMIBDir();
+            return Marshal.PtrToStringAnsi(MIBImportUsingNetSNMPLibrary.GetReferenceMIBDir());
         }
 
         public static void AddReferenceMIBDir(string strMibDirPath)

@@ -132,7 +132,9 @@ namespace MIBImport_WPFUI
                     // RunWorkerCompleted, back on the UI thread.
                     objMibData = new List<MibData>();
                     objMibData = mySearchEditEventsFromDB();
-                    args.Result = true;
+                    // A failed query has shown its error and returned null; the grid is then left
+                    // as it was.
+                    args.Result = objMibData != null;
                 };
                 worker.RunWorkerCompleted += (csender, cargs) =>
                 {

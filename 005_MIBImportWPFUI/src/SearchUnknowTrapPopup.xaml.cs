@@ -45,8 +45,7 @@ namespace MIBImport_WPFUI
                 int SpecificStartIndex;
                 int EndIndex;
 
-                // If the query failed, the list is null and this loop throws after the query's own
-                // error box, so a second message appears.
+                // If the query failed, it has shown its error and the list is empty.
                 foreach (MibData objDisplayData in objUnknownTraps)
                 {
                     EnterpriseStartIndex = -1;
@@ -122,7 +121,7 @@ namespace MIBImport_WPFUI
             catch (Exception Ex)
             {
                 System.Windows.MessageBox.Show(Ex.Message, MibImport.PRODUCT_NAME, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
-                return null;
+                return new List<MibData>();
             }
         }
 

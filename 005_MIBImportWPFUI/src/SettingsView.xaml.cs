@@ -174,6 +174,9 @@ namespace MIBImport_WPFUI
                             {
                                 UpdateStatusbar(string.Format("{0}: {1}", Path.GetFileName(file), ex.Message), 3);
                                 OperationInProgress(false);
+                                // Files copied before the error are listed, as after a whole run.
+                                new MIBImportUsingNetSNMPLibrary().InitializeDataStructure();
+                                InitializeControls();
                                 Isreturn = true;
                             }
                         });
@@ -185,13 +188,15 @@ namespace MIBImport_WPFUI
                 }
                 // Render priority lets the status bar and list refresh ahead of normal-priority
                 // work. Reached only when the user never chose No; on No, the wait screen is
-                // cleared in the prompt callback instead.
+                // cleared and the list refreshed in the prompt callback instead.
                 Application.Current.Dispatcher.Invoke(new UIDelegate1(UpdateUI), DispatcherPriority.Render, new object[] { count, TotalFiles });
                 
             }
             catch (Exception ex)
             {
                 Utility.LogException(ex);
+                // The wait screen shown for the folder import is taken down here too.
+                Application.Current.Dispatcher.Invoke((System.Action)(() => UpdateUIwithError(ex.Message, 3)));
                 System.Windows.MessageBox.Show(ex.Message, MIBImport.Resources.MibImport.PRODUCT_NAME, MessageBoxButton.OK, MessageBoxImage.Error);
             }
             finally

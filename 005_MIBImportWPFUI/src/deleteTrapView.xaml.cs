@@ -126,10 +126,10 @@ namespace MIBImport_WPFUI
                             foreach (EventSource item in selectedTraps)
                             {
                                 logProgress(string.Format("{0} : {1}", item, MIBImport.Resources.MibImport.LOG_DELETE_TRAP_START));
-                                // The trap is read again from the database by name instead of
-                                // taken from the grid row, so the ids come from current data. If
-                                // names repeat, the first match wins.
-                                EventSource objTrap = EventSource.GetAllEventSources().Where(x => x.EventSourceName.Equals(item.EventSourceName)).FirstOrDefault();
+                                // The trap is read again from the database by the selected row's
+                                // id, so the ids come from current data and a trap that shares
+                                // another's name is still the one deleted.
+                                EventSource objTrap = EventSource.GetAllEventSources().Where(x => x.EventSourceId == item.EventSourceId).FirstOrDefault();
                                 // Invoke is synchronous, so the worker waits until the status bar
                                 // shows this trap's name before deleting it.
                                 Application.Current.Dispatcher.Invoke(new UIDelegate(UpdateStatusbar), DispatcherPriority.Render, string.Format(MIBImport.Resources.MibImport.UPD_DELETE_TRAP, objTrap.EventSourceName), 1);

@@ -2,8 +2,9 @@
  * Stand-in for the native Windows MIBParser.dll that MIBImport calls through DllImport.
  * Net-SNMP's MIB parser (libsnmp) does the parsing; this library walks its tree and answers
  * in the XML that MIBImportUsingNetSNMPLibrary reads. Only the functions that the program
- * calls are written. Strings marked LPWStr on the managed side come back as UTF-16 in a
- * malloc'd buffer, LPStr ones as malloc'd UTF-8; the marshaller frees both.
+ * calls are written. Strings are returned as const pointers that the library owns, as the
+ * native DLL's are: UTF-16 texts stay valid until the next call that returns one, and the
+ * reference directory until it is changed. The program copies them and frees none.
  */
 #include <net-snmp/net-snmp-config.h>
 #include <net-snmp/net-snmp-includes.h>
@@ -67,8 +68,11 @@ static void append_element(buffer *b, const char *name, const char *value)
     append_text(b, ">");
 }
 
-/* Converts UTF-8 to a malloc'd, zero-terminated UTF-16 string and frees the input. */
-static uint16_t *to_utf16(char *utf8)
+/* The last UTF-16 text returned; the library frees it when it returns the next one. */
+static uint16_t *returned_text;
+
+/* Converts UTF-8 to a zero-terminated UTF-16 string that the library owns, and frees the input. */
+static const uint16_t *to_utf16(char *utf8)
 {
     size_t n = strlen(utf8), i = 0, o = 0;
     uint16_t *out = malloc((n + 1) * sizeof(uint16_t));
@@ -93,6 +97,8 @@ static uint16_t *to_utf16(char *utf8)
     }
     out[o] = 0;
     free(utf8);
+    free(returned_text);
+    returned_text = out;
     return out;
 }
 
@@ -117,9 +123,9 @@ void SetReferenceMIBDir(const char *dir)
     reference_dir = strdup(dir ? dir : "");
 }
 
-char *GetReferenceMIBDir(void)
+const char *GetReferenceMIBDir(void)
 {
-    return strdup(reference_dir ? reference_dir : "");
+    return reference_dir ? reference_dir : "";
 }
 
 void AddReferenceMIBDir(const char *dir)

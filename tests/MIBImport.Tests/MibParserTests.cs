@@ -47,6 +47,7 @@ namespace MIBImport.Tests
         public void TrapsAndNotificationsBecomeMibData()
         {
             var mibs = Parser().readMIBXMLWithLinq(TestMib, 12, null);
+            Assert.Equal(Path.Combine(Folder, "reference_mibs"), NativeInterface.GetReferenceMIBDir());
 
             Assert.Equal(new[] { "testTrap", "testNotification" }, mibs.Select(m => m.Name));
             MibData trap = mibs[0], notification = mibs[1];
