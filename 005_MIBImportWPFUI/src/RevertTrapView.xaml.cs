@@ -279,6 +279,9 @@ namespace MIBImport_WPFUI
                         };
                         worker.RunWorkerCompleted += (csender, cargs) =>
                         {
+                            // Hidden first, so the reload that myResetEditView starts shows and
+                            // hides its own wait screen.
+                            OperationInProgress(false);
                             try
                             {
                                 if (cargs.Result != null)
@@ -296,13 +299,9 @@ namespace MIBImport_WPFUI
                                 Utility.LogException(ex);
                                 MessageBox.Show(ex.Message, MIBImport.Resources.MibImport.PRODUCT_NAME, MessageBoxButton.OK, MessageBoxImage.Error);
                             }
-                            finally
-                            {
-                                OperationInProgress(false);
-                            }
                         };
-                        // Shown just before the worker starts. The completed handler's finally
-                        // always hides it again.
+                        // Shown just before the worker starts. The completed handler always hides
+                        // it again.
                         OperationInProgress(true);
                         // The grid's SelectedItems collection is passed as the argument. The
                         // worker casts it to IList and expects every item to be a MibData.
