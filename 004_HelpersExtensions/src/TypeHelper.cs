@@ -120,7 +120,7 @@ namespace Helpers.Extensions
 				{
 					Allow(argument);
 				}
-				foreach (FieldInfo field in type.FieldInfoByName(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Values)
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
 					Allow(field.FieldType);
 				}
