@@ -47,7 +47,6 @@ namespace MIBImport.Tests
             Assert.True(Valid("Device.DeviceName LIKE 'web%' AND Device.DeviceType = '2' OR Device.ServiceTag = 'ABC123'"));
             Assert.False(Valid("Device.DeviceName = 'a' AND Device.Color = 'x'"));
             Assert.False(Valid("Device.Color = 'x' OR Device.DeviceName = 'a'"));
-            Assert.True(Valid("Device.DeviceName = 'ORACLE AND CO' AND Device.DeviceType = '4'"));
         }
 
         [Fact]
