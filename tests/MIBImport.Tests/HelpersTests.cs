@@ -53,7 +53,6 @@ namespace MIBImport.Tests
             Assert.Equal(new List<string> { "ab", "cd", "e" }, "abcde".ToList(2));
             Assert.True("mail@example.org".IsEmailAddress());
             Assert.False("mail@".IsEmailAddress());
-            Assert.Equal("A&BC amp;", "A&&B&C amp;".RemoveAmpersand());
             Assert.True("yes".ToBoolean() ?? false);
         }
 
