@@ -39,6 +39,14 @@ namespace MIBImport.Tests
             Assert.False(Valid("Device.DeviceType = '2' ; DELETE FROM Device"));
             Assert.True(Valid("Device.DeviceId In (SELECT DeviceId FROM Device WHERE DeviceName LIKE '%web%')"));
             Assert.False(Valid("Device.DeviceId In (SELECT Secret FROM Accounts WHERE Secret LIKE '%a%')"));
+            Assert.True(Valid("Device.IPAddress = '10.0.0.1'"));
+            Assert.True(Valid("IPAddress = '10.0.0.1'"));
+            Assert.False(Valid("Device.DeviceName = 'web01'. DELETE FROM Device"));
+            Assert.False(Valid("Device.DeviceName = 'web01' AND 1=1; DELETE FROM dbo.Device"));
+            Assert.False(Valid("Device.DeviceName = 1; DELETE FROM Device WHERE DeviceName = 'a'"));
+            Assert.False(Valid("Device.DeviceType = '2'''; DELETE FROM Device"));
+            Assert.False(Valid("Device.DeviceId In (SELECT DeviceId FROM Device WHERE DeviceName IS NOT NULL UNION SELECT Secret FROM Accounts WHERE Secret LIKE '%a%')"));
+            Assert.False(Valid("Device.DeviceId In (SELECT Secret FROM Device WHERE DeviceName LIKE '%a%')"));
         }
 
         [Fact]

@@ -1010,7 +1010,7 @@ namespace DataProvider.Security.QueryValidation
             try
             {
                 query = query.Trim();
-                bool retVal = true;
+                bool retVal = false;
 
                 if (query == null || query.Length == 0)
                     return true;
@@ -1047,6 +1047,8 @@ namespace DataProvider.Security.QueryValidation
                     }
                     string colName = swords[5 + offset];
                     string tableName = swords[3 + offset];
+                    // The subquery reads: (SELECT DeviceId FROM table WHERE column operator 'value')
+                    string select = string.Join(" ", swords, 0, 5 + offset).Replace("( ", "(");
                     Column targetColumn = Column.GetColumn(tableName + "." + colName);
                     string where = string.Empty;
                     if (swords != null)
@@ -1058,7 +1060,8 @@ namespace DataProvider.Security.QueryValidation
                         // The subquery's closing parenthesis follows its quoted value.
                         if (where.EndsWith(")"))
                             where = where.Substring(0, where.Length - 1);
-                        if (targetColumn != null && parseWhereClause(where))
+                        if (targetColumn != null && parseWhereClause(where)
+                            && select.Equals("(SELECT DeviceId FROM " + tableName + " WHERE", StringComparison.OrdinalIgnoreCase))
                         {
                             return true;
                         }
@@ -1068,8 +1071,9 @@ namespace DataProvider.Security.QueryValidation
 
                 string tname = null;
                 string cname = null;
-                var msplit = query.Split('.');
-                if (msplit.Count() > 1)
+                // A dot inside the quoted value doesn't part a table from its column.
+                var msplit = query.Split(new[] { '.' }, 2);
+                if (msplit.Count() > 1 && !msplit[0].Contains('\''))
                 {
                     tname = msplit[0].Trim();
                     cname = msplit[1].Trim();
@@ -1117,8 +1121,8 @@ namespace DataProvider.Security.QueryValidation
 
                         Enum cEnum = tcolumn.getEnumForValue(enumVal);
 
-                        // The value must be one of the column's enums, and nothing may follow it.
-                        return cEnum != null && ssplit[2].Trim().Length == 0;
+                        // The value must be one of the column's enums, quoted as parseWhereClause reads it.
+                        return cEnum != null && parseWhereClause(enumString);
                     }
 
                     whereClause = cname.Substring(toplev).Trim();
@@ -1153,8 +1157,9 @@ namespace DataProvider.Security.QueryValidation
             string[] ssplit = null;
 
             ssplit = whereClause.Split('\'');
-            // One quoted value, with nothing after its closing quote.
-            if (ssplit.Length != 3 || ssplit[2].Trim().Length != 0)
+            // One operator, then one quoted value with nothing after its closing quote.
+            string op = ssplit[0].Trim();
+            if (ssplit.Length != 3 || ssplit[2].Trim().Length != 0 || (op != "=" && !op.Equals("LIKE", StringComparison.OrdinalIgnoreCase)))
                 return false;
             string value = ssplit[1];
             bool retVal = false;
