@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Linq;
+using System.Data.Linq.Mapping;
 using System.Linq;
 using System.Runtime.Serialization;
 namespace Helpers.Extensions
@@ -137,15 +138,18 @@ namespace Helpers.Extensions
 			if (_addedOrUpdated == null)
 				return;
 
+			// The row's primary key column, for rows without IEquatable<TKey>.
+			var keyProperty = typeof(T).GetProperties().FirstOrDefault(property => property.GetCustomAttributes(typeof(ColumnAttribute), true).Cast<ColumnAttribute>().Any(column => column.IsPrimaryKey));
 			var itemsToRemove = new List<TKey>();
 			foreach (var deletedKey in _deleted)
 			{
 				foreach (var item in _addedOrUpdated)
 				{
 					// A row is matched to a key through T's IEquatable<TKey>, as RemoveRange does;
-					// without it, only T's Equals can treat an item as equal to a TKey.
+					// without it, through its primary key column, and else through T's Equals.
 					var equatableItem = item as IEquatable<TKey>;
-					if ((equatableItem != null ? equatableItem.Equals(deletedKey) : item.Equals(deletedKey)) == false)
+					if ((equatableItem != null ? equatableItem.Equals(deletedKey)
+						: keyProperty != null ? deletedKey.Equals(keyProperty.GetValue(item, null)) : item.Equals(deletedKey)) == false)
 						continue;
 
 					itemsToRemove.AddUnique(deletedKey);

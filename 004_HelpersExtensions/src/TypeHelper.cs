@@ -59,7 +59,12 @@ namespace Helpers.Extensions
 			serializer.Binder = new RequestedTypeBinder(type);
 			using (FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
 			{
-				return serializer.Deserialize(fileStream);
+				Object result = serializer.Deserialize(fileStream);
+				if (result != null && !type.IsInstanceOfType(result))
+				{
+					throw new SerializationException(string.Format("The file holds a '{0}', not the requested '{1}'.", result.GetType(), type));
+				}
+				return result;
 			}
 		}
 
@@ -96,8 +101,8 @@ namespace Helpers.Extensions
 
 		/// <summary>
 		/// Binds only the requested type, the types that its fields reach, generic types built from
-		/// those, and types derived from them (object aside); a file that names any other type is
-		/// refused before that type is created.
+		/// those, and types derived from them (object aside in both); a file that names any other
+		/// type is refused before that type is created.
 		/// </summary>
 		private sealed class RequestedTypeBinder : SerializationBinder
 		{
@@ -131,7 +136,7 @@ namespace Helpers.Extensions
 				Type type = Type.GetType(typeName + ", " + assemblyName, false);
 				if (type == null ||
 					!(_allowedTypes.Contains(type) ||
-					  (type.IsGenericType && type.GetGenericArguments().All(_allowedTypes.Contains)) ||
+					  (type.IsGenericType && type.GetGenericArguments().All(argument => argument != typeof(object) && _allowedTypes.Contains(argument))) ||
 					  _allowedTypes.Any(allowed => allowed != typeof(object) && allowed.IsAssignableFrom(type))))
 				{
 					throw new SerializationException(string.Format("The file holds the type '{0}', which the requested type does not reach.", typeName));

@@ -137,6 +137,10 @@ namespace MIBImport.Tests
                 Assert.Equal(1, box.Counts["a"]);
                 new Uri("http://example.org/").WriteToBinaryFile(path);
                 Assert.Throws<SerializationException>(() => typeof(Box).ReadFromBinaryFile(path));
+                new List<object> { "é" }.WriteToBinaryFile(path);
+                Assert.Throws<SerializationException>(() => typeof(Box).ReadFromBinaryFile(path));
+                Tuple.Create<object>("é").WriteToBinaryFile(path);
+                Assert.Throws<SerializationException>(() => typeof(Box).ReadFromBinaryFile(path));
             }
             finally
             {
@@ -162,6 +166,11 @@ namespace MIBImport.Tests
             FuncGetLatest<IEnumerable<int>> deleted = (ref Binary ts) => new[] { 2, 3 };
             changes.Load(select, deleted, id => id);
             Assert.Equal(new[] { 3 }, changes.Deleted);
+
+            var members = new TableChanges<DataProvider.Security.SecureMember, int>();
+            FuncGetLatest<IEnumerable<DataProvider.Security.SecureMember>> selectMembers = (ref Binary ts) => new[] { new DataProvider.Security.SecureMember { Id = 2 } };
+            members.Load(selectMembers, deleted, id => id);
+            Assert.Equal(new[] { 3 }, members.Deleted);
         }
 
         [Fact]
