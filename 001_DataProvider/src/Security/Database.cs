@@ -57,8 +57,7 @@ namespace DataProvider.Security
             {
                 lock (_defaultCommandTimeoutLock)
                 {
-                    var result = _defaultCommandTimeout;
-                    return result;
+                    return _defaultCommandTimeout;
                 }
             }
         }
@@ -163,8 +162,7 @@ select case when (@IsOMEssentials = 1) then @IsOMEssentialsOwner else @IsDbCreat
                 sqlCommand.Parameters.AddWithValue("@databaseName", OMEssentials ?? String.Empty);
                 var returnValue = sqlCommand.ExecuteScalar();
                 // The query yields a bit. Convert maps 1 to true and 0 to false.
-                var result = Convert.ToBoolean(returnValue, CultureInfo.InvariantCulture);
-                return result;
+                return Convert.ToBoolean(returnValue, CultureInfo.InvariantCulture);
             }
         }
 

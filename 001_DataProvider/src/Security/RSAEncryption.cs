@@ -65,8 +65,7 @@ namespace DataProvider.Security
                 var cypher = new List<byte>();
                 for (var index = 0; index < data.Length; index += blockSize)
                     cypher.AddRange(RSA.Encrypt(data.Skip(index).Take(blockSize).ToArray(), true));
-                var output = Convert.ToBase64String(cypher.ToArray());
-                return output;
+                return Convert.ToBase64String(cypher.ToArray());
             }
         }
 
@@ -89,8 +88,7 @@ namespace DataProvider.Security
                 var plain = new List<byte>();
                 for (var index = 0; index < data.Length; index += blockSize)
                     plain.AddRange(RSA.Decrypt(data.Skip(index).Take(blockSize).ToArray(), true));
-                var output = Encoding.UTF8.GetString(plain.ToArray());
-                return output;
+                return Encoding.UTF8.GetString(plain.ToArray());
             }
         }
     }

@@ -875,8 +875,8 @@ namespace DataProvider.Security.QueryValidation
     {
         private static CustomDeviceQueryValidator _instance;
         private string _queryString;
-        private string _pattern01 = "Device.DeviceId In".ToLower();
-        private string _pattern02 = "DeviceId In".ToLower();
+        private string _deviceIdInWithTablePattern = "Device.DeviceId In".ToLower();
+        private string _deviceIdInPattern = "DeviceId In".ToLower();
         private static object InstanceLOCK = new object();
         private CustomDeviceQueryValidator()
         { 
@@ -905,8 +905,7 @@ namespace DataProvider.Security.QueryValidation
             lock (InstanceLOCK)
             {
                 _queryString = query;
-                bool retVal = parseQueryString();
-                return retVal;
+                return parseQueryString();
             }
         }
 
@@ -914,14 +913,14 @@ namespace DataProvider.Security.QueryValidation
         {
             string pattern = null;
 
-            if (query.ToLower().StartsWith(_pattern01))
+            if (query.ToLower().StartsWith(_deviceIdInWithTablePattern))
             {
-                pattern = _pattern01;
+                pattern = _deviceIdInWithTablePattern;
             }
 
-            if (query.ToLower().StartsWith(_pattern02))
+            if (query.ToLower().StartsWith(_deviceIdInPattern))
             {
-                pattern = _pattern02;
+                pattern = _deviceIdInPattern;
             }
 
             if (string.IsNullOrEmpty(pattern))
@@ -932,15 +931,15 @@ namespace DataProvider.Security.QueryValidation
 
             foreach (var number in numbers)
             {
-                string tmp;
+                string idText;
                 if (number.Trim().StartsWith("("))
-                    tmp = number.Trim().Substring(1).Trim();
+                    idText = number.Trim().Substring(1).Trim();
                 else
-                    tmp = number.Trim();
-                if (tmp.EndsWith(")"))
-                    tmp = tmp.Substring(0, tmp.Length - 1);
-                long foo;
-                if (!long.TryParse(tmp, out foo))
+                    idText = number.Trim();
+                if (idText.EndsWith(")"))
+                    idText = idText.Substring(0, idText.Length - 1);
+                long deviceId;
+                if (!long.TryParse(idText, out deviceId))
                     return false;
             }
 
@@ -1027,35 +1026,35 @@ namespace DataProvider.Security.QueryValidation
                 // these are the formats that we accept.
                 // 1. Device.DeviceId In ( x,y,..)
                 // 2. DeviceId In (x,y,..)
-                if (query.ToLower().StartsWith(_pattern01))
+                if (query.ToLower().StartsWith(_deviceIdInWithTablePattern))
                 {
-                    criterionSubString = query.Substring(_pattern01.Length);
+                    criterionSubString = query.Substring(_deviceIdInWithTablePattern.Length);
                 }
 
-                if (query.ToLower().StartsWith(_pattern02))
+                if (query.ToLower().StartsWith(_deviceIdInPattern))
                 {
-                    criterionSubString = query.Substring(_pattern02.Length);
+                    criterionSubString = query.Substring(_deviceIdInPattern.Length);
                 }
 
                 if (criterionSubString != null)
                 {
-                    string[] swords = criterionSubString.Trim().Split(' ');
+                    string[] words = criterionSubString.Trim().Split(' ');
                     int offset = 0;
-                    if (swords[0].Trim().Length == 1 && swords[0].Trim().Equals("("))
+                    if (words[0].Trim().Length == 1 && words[0].Trim().Equals("("))
                     {
                         offset = 1;
                     }
-                    string colName = swords[5 + offset];
-                    string tableName = swords[3 + offset];
+                    string colName = words[5 + offset];
+                    string tableName = words[3 + offset];
                     // The subquery reads: (SELECT DeviceId FROM table WHERE column operator 'value')
-                    string select = string.Join(" ", swords, 0, 5 + offset).Replace("( ", "(");
+                    string select = string.Join(" ", words, 0, 5 + offset).Replace("( ", "(");
                     Column targetColumn = Column.GetColumn(tableName + "." + colName);
                     string where = string.Empty;
-                    if (swords != null)
+                    if (words != null)
                     {
-                        for (int i = 6 + offset; i < swords.Length; i++)
+                        for (int i = 6 + offset; i < words.Length; i++)
                         {
-                            where = where + ' ' + swords[i];
+                            where = where + ' ' + words[i];
                         }
                         // The subquery's closing parenthesis follows its quoted value.
                         if (where.EndsWith(")"))
@@ -1069,78 +1068,78 @@ namespace DataProvider.Security.QueryValidation
                 }
 
 
-                string tname = null;
-                string cname = null;
+                string tableOfColumn = null;
+                string criterion = null;
                 // A dot inside the quoted value doesn't part a table from its column.
-                var msplit = query.Split(new[] { '.' }, 2);
-                if (msplit.Count() > 1 && !msplit[0].Contains('\''))
+                var tableAndCriterion = query.Split(new[] { '.' }, 2);
+                if (tableAndCriterion.Count() > 1 && !tableAndCriterion[0].Contains('\''))
                 {
-                    tname = msplit[0].Trim();
-                    cname = msplit[1].Trim();
+                    tableOfColumn = tableAndCriterion[0].Trim();
+                    criterion = tableAndCriterion[1].Trim();
                 }
                 else
                 {
-                    tname = "Device";
-                    cname = query;
+                    tableOfColumn = "Device";
+                    criterion = query;
                 }          
 
-                int toplev = -1;
-                string cstring = null;
+                int operatorIndex = -1;
+                string columnName = null;
                 string whereClause = null;
 
-                if ((toplev = cname.IndexOf('=')) == -1)
+                if ((operatorIndex = criterion.IndexOf('=')) == -1)
                 {
-                    if ((toplev = cname.IndexOf('>')) == -1)
+                    if ((operatorIndex = criterion.IndexOf('>')) == -1)
                     {
-                        if ((toplev = cname.IndexOf('<')) == -1)
+                        if ((operatorIndex = criterion.IndexOf('<')) == -1)
                         {
-                            if ((toplev = cname.IndexOf("<=")) == -1)
+                            if ((operatorIndex = criterion.IndexOf("<=")) == -1)
                             {
-                                if ((toplev = cname.IndexOf(">=")) == -1)
+                                if ((operatorIndex = criterion.IndexOf(">=")) == -1)
                                 {
-                                    toplev = -1;
+                                    operatorIndex = -1;
                                 }
                             }
                         }
                     }
                 }
 
-                if (toplev > 0)
+                if (operatorIndex > 0)
                 {
-                    cstring = cname.Substring(0, toplev).Trim();
-                    Column tcolumn = Column.GetColumn(tname + "." + cstring);
-                    if (tcolumn == null)
+                    columnName = criterion.Substring(0, operatorIndex).Trim();
+                    Column column = Column.GetColumn(tableOfColumn + "." + columnName);
+                    if (column == null)
                     {
                         return false;
                     }
-                    if (tcolumn.ColumnType == ColumnType.Enum)
+                    if (column.ColumnType == ColumnType.Enum)
                     {
-                       string enumString = cname.Substring(toplev);
-                                      string[] ssplit = enumString.Split('\'');
-                                      string enumVal = ssplit[1];
+                       string enumString = criterion.Substring(operatorIndex);
+                                      string[] quoteParts = enumString.Split('\'');
+                                      string enumVal = quoteParts[1];
 
-                        Enum cEnum = tcolumn.getEnumForValue(enumVal);
+                        Enum cEnum = column.getEnumForValue(enumVal);
 
                         // The value must be one of the column's enums, quoted as parseWhereClause reads it.
                         return cEnum != null && parseWhereClause(enumString);
                     }
 
-                    whereClause = cname.Substring(toplev).Trim();
+                    whereClause = criterion.Substring(operatorIndex).Trim();
                                     
                     return parseWhereClause(whereClause);
                 }
                 
-                toplev = cname.IndexOf(" ");
-                if (toplev > -1)
+                operatorIndex = criterion.IndexOf(" ");
+                if (operatorIndex > -1)
                 {
-                    cstring = cname.Substring(0, toplev);
-                    Column tcolumn = Column.GetColumn(tname + "." + cstring);
-                    if (tcolumn == null)
+                    columnName = criterion.Substring(0, operatorIndex);
+                    Column column = Column.GetColumn(tableOfColumn + "." + columnName);
+                    if (column == null)
                     {                        
                         return false;
                     }
 
-                    whereClause = cname.Substring(toplev).Trim();
+                    whereClause = criterion.Substring(operatorIndex).Trim();
                     return parseWhereClause(whereClause);
                 }
 
@@ -1154,14 +1153,14 @@ namespace DataProvider.Security.QueryValidation
 
         private bool parseWhereClause(string whereClause)
         {
-            string[] ssplit = null;
+            string[] quoteParts = null;
 
-            ssplit = whereClause.Split('\'');
+            quoteParts = whereClause.Split('\'');
             // One operator, then one quoted value with nothing after its closing quote.
-            string op = ssplit[0].Trim();
-            if (ssplit.Length != 3 || ssplit[2].Trim().Length != 0 || (op != "=" && !op.Equals("LIKE", StringComparison.OrdinalIgnoreCase)))
+            string op = quoteParts[0].Trim();
+            if (quoteParts.Length != 3 || quoteParts[2].Trim().Length != 0 || (op != "=" && !op.Equals("LIKE", StringComparison.OrdinalIgnoreCase)))
                 return false;
-            string value = ssplit[1];
+            string value = quoteParts[1];
             bool retVal = false;
             if (value.StartsWith("%") && value.EndsWith("%"))
             {
@@ -1177,7 +1176,7 @@ namespace DataProvider.Security.QueryValidation
             }
             if (!retVal)
             {
-                if (ssplit[0].Trim().StartsWith("="))
+                if (quoteParts[0].Trim().StartsWith("="))
                 {
                     retVal = true;
                 }
