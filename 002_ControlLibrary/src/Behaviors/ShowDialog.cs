@@ -105,7 +105,7 @@ namespace ControlLibrary.Behaviors
         /// </summary>
         protected override void Invoke(object parameter)
         {
-            var DialogBox = new DialogBox
+            var dialogBox = new DialogBox
                                 {
                                     Title = Title ?? string.Empty,
                                     Content = MainContent,
@@ -119,7 +119,7 @@ namespace ControlLibrary.Behaviors
                                 };
             // Modal: the triggering event handler does not return until the dialog closes. No
             // Owner is set here, unlike Torritix_MessageBox.
-            DialogBox.ShowDialog();
+            dialogBox.ShowDialog();
         }
     }
 }

@@ -11,7 +11,7 @@ namespace ControlLibrary.Controls
     /// </summary>
     public class ActionButton : Button
     {
-        #region Public Methods
+        #region Constructors
 
         /// <summary>
         /// This class only stores ImageSource. Showing the image is left to the style keyed to
@@ -22,9 +22,9 @@ namespace ControlLibrary.Controls
             ImageSourceProperty = DependencyProperty.Register("ImageSource", typeof(ImageSource), typeof(ActionButton));
             DefaultStyleKeyProperty.OverrideMetadata(typeof(ActionButton), new FrameworkPropertyMetadata(typeof(ActionButton)));
         }
-        #endregion Public Methods
+        #endregion Constructors
 
-        #region Public invokeCommand Nethods/Handlers/Methods
+        #region Public Properties
 
         /// <summary>
         /// Assigned in the static constructor, which runs before any instance exists or the wrapper
@@ -46,6 +46,6 @@ namespace ControlLibrary.Controls
             }
         }
 
-        #endregion Public invokeCommand Nethods/Handlers/Methods
+        #endregion Public Properties
     }
 }

@@ -26,7 +26,7 @@ namespace ControlLibrary.Controls
             set { SetValue(TitleProperty, value); }
         }
 
-        protected override void OnSelectionChanged(System.Windows.Controls.SelectionChangedEventArgs e)
+        protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectionChanged(e);
             // Clearing the selection lets the same item be picked again. The reset raises

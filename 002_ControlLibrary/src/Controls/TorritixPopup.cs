@@ -15,7 +15,7 @@ namespace ControlLibrary.Controls
     /// </summary>
     public class TorritixPopup : Popup
     {
-        #region Public Methods
+        #region Constructors
 
         /// <summary>
         /// Runs once per type, before the first instance is created, and points the default style
@@ -27,7 +27,7 @@ namespace ControlLibrary.Controls
                 typeof(TorritixPopup), new FrameworkPropertyMetadata(typeof(TorritixPopup)));
         }
 
-        #endregion Public Methods
+        #endregion Constructors
 
         #region Protected Methods
 
@@ -38,7 +38,7 @@ namespace ControlLibrary.Controls
 
         #endregion Protected Methods
 
-        #region Public invokeCommand Nethods/Handlers/Methods
+        #region Public Properties
 
         [DllImport("user32", EntryPoint = "SetWindowPos")]
         private static extern int SetWindowPos(IntPtr hwnd, int hwndInsertAfter, int x, int y, int cx, int cy, int wFlags);
@@ -55,13 +55,13 @@ namespace ControlLibrary.Controls
             set { _y = value; }
         }
 
-        #endregion Public invokeCommand Nethods/Handlers/Methods
+        #endregion Public Properties
 
-        #region Private Methods
+        #region Private Fields
 
         private int _x;
         private int _y;
 
-        #endregion Private Methods
+        #endregion Private Fields
     }
 }

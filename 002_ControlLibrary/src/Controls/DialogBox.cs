@@ -307,7 +307,7 @@ namespace ControlLibrary.Controls
                 margins.cyTopHeight = Convert.ToInt32(((this.ActualHeight / 2) * (dpiY / 96)));
                 margins.cyBottomHeight = Convert.ToInt32(((this.ActualHeight / 2) * (dpiY / 96)));
 
-                int hr = DwmExtendFrameIntoClientArea(mainWindowSrc.Handle, ref margins);
+                DwmExtendFrameIntoClientArea(mainWindowSrc.Handle, ref margins);
             }
             catch (DllNotFoundException)
             {
