@@ -286,10 +286,9 @@ namespace Helpers.Extensions
             List<TSource> list = new List<TSource>();
             foreach (var item in source)
             {
-                var obj = item as object;
-                if (obj is TSource)
+                if (item is TSource)
                 {
-                    list.Add((TSource)obj);
+                    list.Add(item);
                 }
             }
 

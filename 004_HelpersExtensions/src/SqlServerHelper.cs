@@ -181,34 +181,34 @@ namespace Helpers.Extensions
 			// DefaultDataFolder can be null when no folder is found, and Path.Combine then throws
 			// ArgumentNullException.
 			var proposedPath = Path.Combine(dataPath, databaseName);
-			var proposedPath2 = proposedPath + ".MDF";
+			var proposedFilePath = proposedPath + ".MDF";
 
 			var i = 1;
 			// Appends 1, 2, … until no file exists, e.g. Db.MDF, then Db1.MDF, then Db2.MDF. A
 			// file created after this check can still collide.
-			while (File.Exists(proposedPath2))
+			while (File.Exists(proposedFilePath))
 			{
-				proposedPath2 = proposedPath + i.ToString(CultureInfo.InvariantCulture) + ".MDF";
+				proposedFilePath = proposedPath + i.ToString(CultureInfo.InvariantCulture) + ".MDF";
 				i++;
 			}
 
-			return proposedPath2;
+			return proposedFilePath;
 		}
 
 		public static String GetUniqueLogFilePath(String databaseName)
 		{
 			var dataPath = DefaultLogFolder;
 			var proposedPath = Path.Combine(dataPath, databaseName);
-			var proposedPath2 = proposedPath + ".LDF";
+			var proposedFilePath = proposedPath + ".LDF";
 
 			var i = 1;
-			while (File.Exists(proposedPath2))
+			while (File.Exists(proposedFilePath))
 			{
-				proposedPath2 = proposedPath + i.ToString(CultureInfo.InvariantCulture) + ".LDF";
+				proposedFilePath = proposedPath + i.ToString(CultureInfo.InvariantCulture) + ".LDF";
 				i++;
 			}
 
-			return proposedPath2;
+			return proposedFilePath;
 		}
 
 		#endregion

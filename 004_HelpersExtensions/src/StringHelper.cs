@@ -374,8 +374,7 @@ namespace Helpers.Extensions
                 return true;
             }
 
-            bool ret = string.IsNullOrEmpty(text);
-            if (ret)
+            if (string.IsNullOrEmpty(text))
             {
                 return true;
             }
