@@ -31,8 +31,7 @@ namespace MIBImport_WPFUI
         ///</summary>
         public void InitializeclassEventCategoryDataSource()
         {
-            List<EventCategory> tmpExistingEventCategories = new List<EventCategory>();
-            tmpExistingEventCategories = Event.GetAllEventCategories();
+            List<EventCategory> tmpExistingEventCategories = Event.GetAllEventCategories();
             // Each call replaces the collection with a new instance instead of clearing it, so
             // bindings must re-read the property.
             classEventCategoryDataSource = new ObservableCollection<classEventCategory>();
@@ -42,13 +41,12 @@ namespace MIBImport_WPFUI
                 // IDs are stored as strings, so later matching against numeric IDs needs a
                 // conversion.
                 classEventCategoryDataSource.Add(objclassEventCategory = new classEventCategory(objTmp.EventCategoryId.ToString(), objTmp.EventCategoryName));
-                List<EventSource> tmpexstBuiltInEventSource = new List<EventSource>();
                 // The full source list is fetched again for every category, then filtered by
                 // category ID. Sources whose category is not returned appear under no node.
-                tmpexstBuiltInEventSource = (from obj1 in EventSource.GetAllEventSources()
-                                             where obj1.EventCategoryId == objTmp.EventCategoryId
-                                             select obj1).ToList();
-                foreach (EventSource objEventSource in tmpexstBuiltInEventSource)
+                List<EventSource> objCategoryEventSources = (from objSource in EventSource.GetAllEventSources()
+                                                             where objSource.EventCategoryId == objTmp.EventCategoryId
+                                                             select objSource).ToList();
+                foreach (EventSource objEventSource in objCategoryEventSources)
                 {
                     objclassEventCategory.EventSources.Add(new classEventSource(objEventSource.EventSourceId.ToString(), objEventSource.EventSourceName));
                 }

@@ -103,7 +103,7 @@ namespace MIBImport_WPFUI
         /// carries this attribute.
         /// </summary>
         [System.Runtime.ExceptionServices.HandleProcessCorruptedStateExceptions] // This Tag is used to catch Memory Exceptions in .NET
-        public List<MibData> readMIBXMLWithLinq(string strFileName, int strCategoryID, string strPackageID)
+        public List<MibData> readMIBXMLWithLinq(string strFileName, int intCategoryID, string strPackageID)
         {
             string strResult = "";
             string strMIBFilename = "";
@@ -131,9 +131,9 @@ namespace MIBImport_WPFUI
                 {
                     // Here will Extract the Traps from the Parsed MIB/ Notification Type from Parsed MIB - Start
 
-                    string strResult2 = Marshal.PtrToStringUni(ExtractV1andV2TypeTrapsFromMIBFileToXML(strMIBFilename));
+                    string strTrapsXml = Marshal.PtrToStringUni(ExtractV1andV2TypeTrapsFromMIBFileToXML(strMIBFilename));
                     // Notifications and traps both come from this one XML document.
-                    XElement trapElements = XElement.Parse(strResult2);
+                    XElement trapElements = XElement.Parse(strTrapsXml);
                     // Reset before the notification pass; each Variables element resets it again
                     // while being numbered.
                     VarNum = 0;
@@ -142,7 +142,7 @@ namespace MIBImport_WPFUI
                             {
                                 MibData itemData = new MibData();
 
-                                itemData.EventCategoryId = strCategoryID;
+                                itemData.EventCategoryId = intCategoryID;
                                 // A null package ID is stored as "".
                                 itemData.EventPackageID = strPackageID == null ? "" : strPackageID;
                                 itemData.Name = c.Attribute("name") == null ? "" : c.Attribute("name").Value;
@@ -173,7 +173,7 @@ namespace MIBImport_WPFUI
                                 // evaluation here, while VarNum still belongs to this item.
                                 itemData.ValueBasedDataActual = c.Descendants("Variables").Where(aa => aa != null && (VarNum = 0) == 0).Select(aa => new { desVariable = aa.Elements("Variable") })
                                                     .Where(a => a.desVariable != null).Select(a => new { desVariable = a.desVariable }).SelectMany(a => a.desVariable, (a, v) => new { v })
-                                                    .Where(a => a.v != null).Select(a => new { a, UOM = a.v.Elements("Name").ElementAt(0).Value }).Select(a => new { a, varValue = GetNewVarValue() }).Select(a => new { a, desEnumType = a.a.a.v.Elements("EnumList") })
+                                                    .Where(a => a.v != null).Select(a => new { a, VariableName = a.v.Elements("Name").ElementAt(0).Value }).Select(a => new { a, varValue = GetNewVarValue() }).Select(a => new { a, desEnumType = a.a.a.v.Elements("EnumList") })
                                                                 .Where(a => a.desEnumType != null && a.desEnumType.Count() > 0)
                                                                 .Select(a => new { a, desEnum = a.desEnumType.Elements("Enum") })
                                                                 .Where(a => a.desEnum != null)
@@ -181,7 +181,7 @@ namespace MIBImport_WPFUI
                                                                 {
                                                                     IDMIB = s.Element("Value").Value,
                                                                     NameMIB = s.Element("Label").Value,
-                                                                    VarName = a.a.a.varValue + " (" + a.a.a.a.UOM + ")",
+                                                                    VarName = a.a.a.varValue + " (" + a.a.a.a.VariableName + ")",
                                                                     Var = a.a.a.varValue,
                                                                     IDMapped = "4",
                                                                     NameMapped = "Normal"
@@ -207,7 +207,7 @@ namespace MIBImport_WPFUI
                             {
                                 MibData itemData = new MibData();
 
-                                itemData.EventCategoryId = strCategoryID;
+                                itemData.EventCategoryId = intCategoryID;
                                 itemData.EventPackageID = strPackageID == null ? "" : strPackageID;
                                 // Unlike notifications, a trap must carry a name attribute.
                                 itemData.Name = c.Attribute("name").Value;
@@ -228,7 +228,7 @@ namespace MIBImport_WPFUI
                                                 // "4"/"Normal".
                                                 itemData.ValueBasedDataActual = c.Descendants("Variables").Where(aa => aa != null && (VarNum = 0) == 0).Select(aa => new { desVariable = aa.Elements("Variable") })
                                                     .Where(a => a.desVariable != null).Select(a => new { desVariable = a.desVariable }).SelectMany(a => a.desVariable, (a, v) => new { v })
-                                                    .Where(a => a.v != null).Select(a => new { a, UOM = a.v.Elements("Name").ElementAt(0).Value }).Select(a => new { a, varValue = GetNewVarValue() }).Select(a => new { a, desEnumType = a.a.a.v.Elements("EnumList") })
+                                                    .Where(a => a.v != null).Select(a => new { a, VariableName = a.v.Elements("Name").ElementAt(0).Value }).Select(a => new { a, varValue = GetNewVarValue() }).Select(a => new { a, desEnumType = a.a.a.v.Elements("EnumList") })
                                                                 .Where(a => a.desEnumType != null && a.desEnumType.Count() > 0)
                                                                 .Select(a => new { a, desEnum = a.desEnumType.Elements("Enum") })
                                                                 .Where(a => a.desEnum != null)
@@ -236,7 +236,7 @@ namespace MIBImport_WPFUI
                                                     {
                                                         IDMIB = s.Element("Value").Value,
                                                         NameMIB = s.Element("Label").Value,
-                                                        VarName = a.a.a.varValue + " (" + a.a.a.a.UOM + ")",
+                                                        VarName = a.a.a.varValue + " (" + a.a.a.a.VariableName + ")",
                                                         Var = a.a.a.varValue,
                                                         IDMapped = "4",
                                                         NameMapped = "Normal"
@@ -429,17 +429,17 @@ namespace MIBImport_WPFUI
         protected string JoinStringList(List<string> objLstString)
         {
             int i = 1;
-            string val = "";
+            string strJoined = "";
 
-            foreach (string a in objLstString)
+            foreach (string strName in objLstString)
             {
-                val = val + a + ": $" + i;
+                strJoined = strJoined + strName + ": $" + i;
                 if (objLstString.Count != i)
-                    val = val + ", ";
+                    strJoined = strJoined + ", ";
                 i = i + 1;
             }
 
-            return val;
+            return strJoined;
         }
         #endregion
 

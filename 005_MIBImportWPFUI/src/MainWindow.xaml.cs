@@ -54,7 +54,7 @@ namespace MIBImport_WPFUI
             System.Threading.Mutex appMutex = new System.Threading.Mutex(true, "MIBImport");
 
             // InitializeComponent must run first: InitializeControls and the status bar update in
-            // InitiailzeViews use named elements that only exist after it.
+            // InitializeViews use named elements that only exist after it.
             InitializeComponent();
             InitializeControls();
             // The log file in the working directory is deleted on every start, so each run's log
@@ -90,7 +90,7 @@ namespace MIBImport_WPFUI
                 new ExecutedRoutedEventHandler(this.Max_Executed),
                 new CanExecuteRoutedEventHandler(this.Max_CanExecute)));
 
-            InitiailzeViews();
+            InitializeViews();
             ContentFrame.Content = importMibView;
             // With no system title bar, the window is dragged by the masthead.
             this.uiMasthead.MouseMove += new MouseEventHandler(uiMasthead_MouseMove);
@@ -106,7 +106,7 @@ namespace MIBImport_WPFUI
         /// <summary>
         /// This function initialzes different list views
         /// </summary>
-        private void InitiailzeViews()
+        private void InitializeViews()
         {
             importMibView = new ImportMIBView();
             unImportMibView = new UnimportMIBView();

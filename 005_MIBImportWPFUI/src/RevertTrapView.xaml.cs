@@ -71,7 +71,7 @@ namespace MIBImport_WPFUI
             {
                 objMibData = new List<MibData>();
                 ShowSeverity();
-                myLoadEditedTraps();
+                LoadEditedTraps();
                 AllowTrapsImportInEssentialsDB(dgTraps.Items.Count);
             }
             catch (Exception ex)
@@ -83,7 +83,7 @@ namespace MIBImport_WPFUI
         /// <summary>
         /// Clearing the text raises TextChanged, which removes the grid filters before the reload.
         /// </summary>
-        private void myResetEditView()
+        private void ResetEditView()
         {
             txtFilterText.Text = "";
             InitializeControls();
@@ -118,7 +118,7 @@ namespace MIBImport_WPFUI
             }
         }
 
-        private void myLoadEditedTraps()
+        private void LoadEditedTraps()
         {
             try
             {
@@ -131,7 +131,7 @@ namespace MIBImport_WPFUI
                     // The list is replaced on the worker thread. It is bound to the grid only in
                     // RunWorkerCompleted, back on the UI thread.
                     objMibData = new List<MibData>();
-                    objMibData = mySearchEditEventsFromDB();
+                    objMibData = SearchEditedEventsFromDB();
                     // A failed query has shown its error and returned null; the grid is then left
                     // as it was.
                     args.Result = objMibData != null;
@@ -216,7 +216,7 @@ namespace MIBImport_WPFUI
             }
         }
 
-        private List<MibData> mySearchEditEventsFromDB()
+        private List<MibData> SearchEditedEventsFromDB()
         {
             try
             {
@@ -279,7 +279,7 @@ namespace MIBImport_WPFUI
                         };
                         worker.RunWorkerCompleted += (csender, cargs) =>
                         {
-                            // Hidden first, so the reload that myResetEditView starts shows and
+                            // Hidden first, so the reload that ResetEditView starts shows and
                             // hides its own wait screen.
                             OperationInProgress(false);
                             try
@@ -289,7 +289,7 @@ namespace MIBImport_WPFUI
                                     bool result = (bool)cargs.Result;
                                     if (result)
                                     {
-                                        myResetEditView();
+                                        ResetEditView();
                                         UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_SUCC_REVERT_TRAP, dgTraps.SelectedItems.Count.ToString()), (int)ImportEventStatus.Successfull);
                                     }
                                 }
@@ -318,7 +318,7 @@ namespace MIBImport_WPFUI
             catch (Exception ex)
             {
                 logProgress(ex.Message);
-                ResetStatuBar();
+                ResetStatusBar();
                 MessageBox.Show(ex.Message, MIBImport.Resources.MibImport.PRODUCT_NAME, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
@@ -431,7 +431,7 @@ namespace MIBImport_WPFUI
             }
         }
 
-        private void ResetStatuBar()
+        private void ResetStatusBar()
         {
             if (UpdateStatusBar != null)
             {

@@ -19,7 +19,7 @@ namespace MIBImport_WPFUI
     public partial class SettingsView : UserControl
     {
         public delegate void ShowWaitScreen(bool b);
-        private delegate void UIDelegate1(int count, int TotalCount);
+        private delegate void ProgressDelegate(int count, int TotalCount);
 
         /// <summary>
         /// Selected MIB File Location Path from open file dialog
@@ -189,7 +189,7 @@ namespace MIBImport_WPFUI
                 // Render priority lets the status bar and list refresh ahead of normal-priority
                 // work. Reached only when the user never chose No; on No, the wait screen is
                 // cleared and the list refreshed in the prompt callback instead.
-                Application.Current.Dispatcher.Invoke(new UIDelegate1(UpdateUI), DispatcherPriority.Render, new object[] { count, TotalFiles });
+                Application.Current.Dispatcher.Invoke(new ProgressDelegate(UpdateUI), DispatcherPriority.Render, new object[] { count, TotalFiles });
                 
             }
             catch (Exception ex)
@@ -390,7 +390,7 @@ namespace MIBImport_WPFUI
             }
         }
 
-        private void ResetStatuBar()
+        private void ResetStatusBar()
         {
             if (UpdateStatusBar != null)
             {

@@ -87,13 +87,13 @@ namespace MIBImport_WPFUI
             try
             {
                 // The grid is set up and loaded only when App.IsOMEssentials. Otherwise it stays
-                // empty and CanUnImportMibs disables the delete button.
+                // empty and CanDeleteTraps disables the delete button.
                 if (App.IsOMEssentials)
                 {
                     ShowSeverity();
-                    LoadUnImportLstBox();
+                    LoadUserDefinedTraps();
                 }
-                CanUnImportMibs();
+                CanDeleteTraps();
             }
             catch(Exception mainex)
             {
@@ -133,9 +133,7 @@ namespace MIBImport_WPFUI
                                 // Invoke is synchronous, so the worker waits until the status bar
                                 // shows this trap's name before deleting it.
                                 Application.Current.Dispatcher.Invoke(new UIDelegate(UpdateStatusbar), DispatcherPriority.Render, string.Format(MIBImport.Resources.MibImport.UPD_DELETE_TRAP, objTrap.EventSourceName), 1);
-                                int nEventCatId = 0;
-                                nEventCatId = objTrap.EventCategoryId;
-                                Unimport(nEventCatId, objTrap.EventSourceId, objTrap.EventSourceName);
+                                DeleteTrap(objTrap.EventCategoryId, objTrap.EventSourceId, objTrap.EventSourceName);
                                 logProgress(string.Format("{0} : {1}", item, MIBImport.Resources.MibImport.LOG_DELETE_TRAP_END));
                             }
 
@@ -151,8 +149,8 @@ namespace MIBImport_WPFUI
                                 // below, and the grid is not reloaded.
                                 if ((cargs.Result != null) && ((bool)cargs.Result))
                                 {
-                                    LoadUnImportLstBox();
-                                    CanUnImportMibs();
+                                    LoadUserDefinedTraps();
+                                    CanDeleteTraps();
                                     UpdateStatusbar(MIBImport.Resources.MibImport.UPD_SUCC_DELETE_TRAP, 0);
                                 }
                             }
@@ -185,13 +183,13 @@ namespace MIBImport_WPFUI
             catch (Exception Genex)
             {
                 logProgress(Genex.Message);
-                ResetStatuBar();
+                ResetStatusBar();
                 System.Windows.MessageBox.Show(Genex.Message, MIBImport.Resources.MibImport.PRODUCT_NAME, MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
         }
 
-        private void LoadUnImportLstBox()
+        private void LoadUserDefinedTraps()
         {
             try
             {
@@ -224,11 +222,11 @@ namespace MIBImport_WPFUI
             }
         }
 
-        private void Unimport(int CatId, int EventSourceId, string EventSourceName)
+        private void DeleteTrap(int CatId, int EventSourceId, string EventSourceName)
         {
             try
             {
-                GenerateAndRunUnImportQueries(CatId, EventSourceId, EventSourceName);
+                GenerateAndRunDeleteTrapQueries(CatId, EventSourceId, EventSourceName);
             }
             catch (Exception)
             {
@@ -236,7 +234,7 @@ namespace MIBImport_WPFUI
             }
         }
 
-        private void GenerateAndRunUnImportQueries(int CatId, int EventSourceId, string EventSourceName)
+        private void GenerateAndRunDeleteTrapQueries(int CatId, int EventSourceId, string EventSourceName)
         {
             try
             {
@@ -410,7 +408,7 @@ namespace MIBImport_WPFUI
             }
         }
 
-        private void ResetStatuBar()
+        private void ResetStatusBar()
         {
             if (UpdateStatusBar != null)
             {
@@ -419,7 +417,7 @@ namespace MIBImport_WPFUI
             }
         }
 
-        private void CanUnImportMibs()
+        private void CanDeleteTraps()
         {
             // The button is enabled only under App.IsOMEssentials with at least one grid item. It
             // is checked again after each load and after a delete completes.
@@ -428,14 +426,14 @@ namespace MIBImport_WPFUI
 
         private void lstUnImportMibs_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            SelectMIBToRemove();
+            SelectTrapToDelete();
         }
 
         /// <summary>
         /// A selection shows the selected message, rows with no selection show the prompt, and an
         /// empty grid leaves the status bar as it is.
         /// </summary>
-        private void SelectMIBToRemove()
+        private void SelectTrapToDelete()
         {
             if (dgTraps.SelectedItems.Count > 0)
             {
@@ -452,7 +450,7 @@ namespace MIBImport_WPFUI
 
         private void lstUnImportMibs_KeyUp(object sender, KeyEventArgs e)
         {
-            SelectMIBToRemove();
+            SelectTrapToDelete();
         }
     }
 }

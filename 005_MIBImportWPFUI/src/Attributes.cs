@@ -1,4 +1,0 @@
-namespace MIBImport_WPFUI
-{
-    
-}   
