@@ -121,31 +121,31 @@ namespace MIBImport_WPFUI
             editTrapView = new EditTrapView();
             revertTrapView = new RevertTrapView();
 
-            // All views report to the same handler, despite its name. The two LogsViews subscribe
+            // All views report to the same handler. The two LogsViews subscribe
             // only to UpdateStatusBar, so they never drive the busy indicator.
-            importMibView.UpdateStatusBar += new ImportMIBView.UpdateStatusBarEventHandler(importMibView_UpdateStatusBar);
+            importMibView.UpdateStatusBar += new ImportMIBView.UpdateStatusBarEventHandler(View_UpdateStatusBar);
             importMibView.OperationInProgress += new ImportMIBView.ShowWaitScreen(OperationInProgress);
 
-            unImportMibView.UpdateStatusBar += new UnimportMIBView.UpdateStatusBarEventHandler(importMibView_UpdateStatusBar);
+            unImportMibView.UpdateStatusBar += new UnimportMIBView.UpdateStatusBarEventHandler(View_UpdateStatusBar);
             unImportMibView.OperationInProgress += new UnimportMIBView.ShowWaitScreen(OperationInProgress);
 
-            settingsView.UpdateStatusBar += new SettingsView.UpdateStatusBarEventHandler(importMibView_UpdateStatusBar);
+            settingsView.UpdateStatusBar += new SettingsView.UpdateStatusBarEventHandler(View_UpdateStatusBar);
             settingsView.OperationInProgress += new SettingsView.ShowWaitScreen(OperationInProgress);
 
-            logsView.UpdateStatusBar += new LogsView.UpdateStatusBarEventHandler(importMibView_UpdateStatusBar);
+            logsView.UpdateStatusBar += new LogsView.UpdateStatusBarEventHandler(View_UpdateStatusBar);
 
-            logsViewManageTraps.UpdateStatusBar += new LogsView.UpdateStatusBarEventHandler(importMibView_UpdateStatusBar);
+            logsViewManageTraps.UpdateStatusBar += new LogsView.UpdateStatusBarEventHandler(View_UpdateStatusBar);
 
-            addTrapView.UpdateStatusBar += new AddTrapView.UpdateStatusBarEventHandler(importMibView_UpdateStatusBar);
+            addTrapView.UpdateStatusBar += new AddTrapView.UpdateStatusBarEventHandler(View_UpdateStatusBar);
             addTrapView.OperationInProgress += new AddTrapView.ShowWaitScreen(OperationInProgress);
 
-            deleteTrapView.UpdateStatusBar += new deleteTrapView.UpdateStatusBarEventHandler(importMibView_UpdateStatusBar);
+            deleteTrapView.UpdateStatusBar += new deleteTrapView.UpdateStatusBarEventHandler(View_UpdateStatusBar);
             deleteTrapView.OperationInProgress += new deleteTrapView.ShowWaitScreen(OperationInProgress);
 
-            editTrapView.UpdateStatusBar += new EditTrapView.UpdateStatusBarEventHandler(importMibView_UpdateStatusBar);
+            editTrapView.UpdateStatusBar += new EditTrapView.UpdateStatusBarEventHandler(View_UpdateStatusBar);
             editTrapView.OperationInProgress += new EditTrapView.ShowWaitScreen(OperationInProgress);
 
-            revertTrapView.UpdateStatusBar += new RevertTrapView.UpdateStatusBarEventHandler(importMibView_UpdateStatusBar);
+            revertTrapView.UpdateStatusBar += new RevertTrapView.UpdateStatusBarEventHandler(View_UpdateStatusBar);
             revertTrapView.OperationInProgress += new RevertTrapView.ShowWaitScreen(OperationInProgress);
             UpdateStatusbar(MIBImport.Resources.MibImport.ERR_NO_MIB_SELECTED, (int)Status.info);
         }
@@ -163,19 +163,19 @@ namespace MIBImport_WPFUI
         }
 
         /// <summary>
-        /// f must be a DispatcherFrame, or the cast throws. Clearing Continue ends the nested loop
+        /// frame must be a DispatcherFrame, or the cast throws. Clearing Continue ends the nested loop
         /// started by Dispatcher.PushFrame, so the caller resumes once the indicator is shown.
         /// </summary>
-        private object ShowBusyUI(object f)
+        private object ShowBusyUI(object frame)
         {
             busyIndicator.IsBusy = true;
             busyIndicator.Visibility = Visibility.Visible;
-            ((DispatcherFrame)f).Continue = false;
+            ((DispatcherFrame)frame).Continue = false;
             return null;
 
         }
 
-        private void importMibView_UpdateStatusBar(string message,int StatusLevel)
+        private void View_UpdateStatusBar(string message,int StatusLevel)
         {
             UpdateStatusbar(message, StatusLevel);
         }
