@@ -65,7 +65,7 @@ namespace MIBImport_WPFUI
             {
                 // Any failure here is reported in a message box and written to the log instead of
                 // reaching the caller.
-                System.Diagnostics.Process.Start(Utility.getDefaultBrowser(), "file:///" + Utility.GetHelpFileGUID(language, "logs"));
+                System.Diagnostics.Process.Start(Utility.GetDefaultBrowser(), "file:///" + Utility.GetHelpFilePath(language, "logs"));
             }
             catch (Exception exc)
             {

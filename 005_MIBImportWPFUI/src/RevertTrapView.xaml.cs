@@ -56,7 +56,7 @@ namespace MIBImport_WPFUI
             string locale = System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
             try
             {
-                System.Diagnostics.Process.Start(Utility.getDefaultBrowser(), "file:///" + Utility.GetHelpFileGUID(locale, "Revert Trap"));
+                System.Diagnostics.Process.Start(Utility.GetDefaultBrowser(), "file:///" + Utility.GetHelpFilePath(locale, "Revert Trap"));
             }
             catch (Exception ex)
             {

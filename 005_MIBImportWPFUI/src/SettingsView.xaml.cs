@@ -48,7 +48,7 @@ namespace MIBImport_WPFUI
             string lang = System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
             try
             {
-                Process proc = Process.Start(Utility.getDefaultBrowser(), "file:///" + Utility.GetHelpFileGUID(lang, "MIBrepository"));
+                Process proc = Process.Start(Utility.GetDefaultBrowser(), "file:///" + Utility.GetHelpFilePath(lang, "MIBrepository"));
             }
             catch (System.Exception ex)
             {

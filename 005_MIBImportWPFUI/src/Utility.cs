@@ -83,7 +83,7 @@ namespace MIBImport_WPFUI
         /// <summary>
         /// The program that opens http links, from the registry; Explorer where none is set.
         /// </summary>
-        public static string getDefaultBrowser()
+        public static string GetDefaultBrowser()
         {
             using (RegistryKey key = Registry.ClassesRoot.OpenSubKey(@"http\shell\open\command"))
             {
@@ -105,7 +105,7 @@ namespace MIBImport_WPFUI
         /// as a URI path with its spaces escaped, so that "file:///" and it are one argument.
         /// An empty topic gives the help's start page.
         /// </summary>
-        public static string GetHelpFileGUID(string strLanguage, string strTopic)
+        public static string GetHelpFilePath(string strLanguage, string strTopic)
         {
             string strHelpFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help");
             string strPage = (string.IsNullOrEmpty(strTopic) ? "index" : strTopic) + ".htm";
@@ -116,7 +116,7 @@ namespace MIBImport_WPFUI
         public static void LaunchHelp(string strTopic)
         {
             string strLanguage = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
-            Process.Start(getDefaultBrowser(), "file:///" + GetHelpFileGUID(strLanguage, strTopic));
+            Process.Start(GetDefaultBrowser(), "file:///" + GetHelpFilePath(strLanguage, strTopic));
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace MIBImport_WPFUI
             string strCulture = CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
             try
             {
-                System.Diagnostics.Process.Start(Utility.getDefaultBrowser(), "file:///" + Utility.GetHelpFileGUID(strCulture, "Delete Trap"));
+                System.Diagnostics.Process.Start(Utility.GetDefaultBrowser(), "file:///" + Utility.GetHelpFilePath(strCulture, "Delete Trap"));
             }
             catch (Exception ex)
             {

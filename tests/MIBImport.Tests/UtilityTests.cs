@@ -51,7 +51,7 @@ namespace MIBImport.Tests
 
         private static void FindDeleteTrapHelp()
         {
-            AppDomain.CurrentDomain.SetData("help", Utility.GetHelpFileGUID("xx", "Delete Trap"));
+            AppDomain.CurrentDomain.SetData("help", Utility.GetHelpFilePath("xx", "Delete Trap"));
         }
     }
 }
