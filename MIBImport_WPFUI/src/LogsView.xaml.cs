@@ -82,7 +82,7 @@ namespace MIBImport_WPFUI
                 // untouched, and an exception shows its message instead.
                 if (Utility.ExportLogs())
                 {
-                    UpdateStatusbar(MibImport.UPD_LOGS_EXPORTED, 1);
+                    UpdateStatusbar(MibImport.UPD_LOGS_EXPORTED, (int)Status.info);
                 }
             }
             catch (Exception ex)

@@ -89,18 +89,18 @@ namespace MIBImport_WPFUI
                         MIBImportUsingNetSNMPLibrary mibimporter = new MIBImportUsingNetSNMPLibrary();
                         mibimporter.InitializeDataStructure();
                         InitializeControls();
-                        UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_ADDED_TO_REPOSITORY, Path.GetFileName(dlg.FileName)), 0);
+                        UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_ADDED_TO_REPOSITORY, Path.GetFileName(dlg.FileName)), (int)Status.normal);
                     }
                     else
                     {
-                        UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_SKIP_MIB_IN_REPOSITORY, Path.GetFileName(dlg.FileName)), 2);
+                        UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_SKIP_MIB_IN_REPOSITORY, Path.GetFileName(dlg.FileName)), (int)Status.warning);
                     }
                 }
             }
             catch (Exception ex)
             {
                 Utility.LogException(ex);
-                UpdateStatusbar(ex.Message, 3);
+                UpdateStatusbar(ex.Message, (int)Status.error);
                 System.Windows.MessageBox.Show(ex.Message, MIBImport.Resources.MibImport.PRODUCT_NAME, MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
@@ -130,7 +130,7 @@ namespace MIBImport_WPFUI
             }
             catch (Exception ex)
             {
-                UpdateStatusbar(ex.Message, 3);
+                UpdateStatusbar(ex.Message, (int)Status.error);
                 System.Windows.MessageBox.Show(ex.Message, MIBImport.Resources.MibImport.PRODUCT_NAME, MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
@@ -162,9 +162,9 @@ namespace MIBImport_WPFUI
                     catch (Exception ex)
                     {
                         //move next mib file
-                        bool Isreturn = false;
+                        bool isCancelled = false;
                         // The worker runs off the UI thread, so the prompt is marshalled to the
-                        // dispatcher; Invoke blocks until the user answers, so Isreturn is set
+                        // dispatcher; Invoke blocks until the user answers, so isCancelled is set
                         // before it is read below.
                         Application.Current.Dispatcher.Invoke((System.Action)delegate
                         {
@@ -172,15 +172,15 @@ namespace MIBImport_WPFUI
                                 Environment.NewLine + Environment.NewLine + "Do you want to continue importing remaining files? Click Yes to continue and No to cancel operation.", Path.GetFileName(file), ex.Message, Environment.NewLine), App.ProductName, System.Windows.MessageBoxButton.YesNo
                             , System.Windows.MessageBoxImage.Error) == MessageBoxResult.No)
                             {
-                                UpdateStatusbar(string.Format("{0}: {1}", Path.GetFileName(file), ex.Message), 3);
+                                UpdateStatusbar(string.Format("{0}: {1}", Path.GetFileName(file), ex.Message), (int)Status.error);
                                 OperationInProgress(false);
                                 // Files copied before the error are listed, as after a whole run.
                                 new MIBImportUsingNetSNMPLibrary().InitializeDataStructure();
                                 InitializeControls();
-                                Isreturn = true;
+                                isCancelled = true;
                             }
                         });
-                        if (Isreturn)
+                        if (isCancelled)
                         {
                             return;
                         }
@@ -196,7 +196,7 @@ namespace MIBImport_WPFUI
             {
                 Utility.LogException(ex);
                 // The wait screen shown for the folder import is taken down here too.
-                Application.Current.Dispatcher.Invoke((System.Action)(() => UpdateUIwithError(ex.Message, 3)));
+                Application.Current.Dispatcher.Invoke((System.Action)(() => UpdateUIwithError(ex.Message, (int)Status.error)));
                 System.Windows.MessageBox.Show(ex.Message, MIBImport.Resources.MibImport.PRODUCT_NAME, MessageBoxButton.OK, MessageBoxImage.Error);
             }
             finally
@@ -216,15 +216,15 @@ namespace MIBImport_WPFUI
             // every file found was added.
             if (totalFiles > count && count > 0)
             {
-                UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_MIBFOLDER_IN_REPOSITORY_PAETIALLY, count, totalFiles), 2);
+                UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_MIBFOLDER_IN_REPOSITORY_PAETIALLY, count, totalFiles), (int)Status.warning);
             }
             else if (count == 0)
             {
-                UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_MIB_IN_REPOSITORY, count), 2);
+                UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_MIB_IN_REPOSITORY, count), (int)Status.warning);
             }
             else
             {
-                UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_MIB_IN_REPOSITORY, count), 0);
+                UpdateStatusbar(string.Format(MIBImport.Resources.MibImport.UPD_MIB_IN_REPOSITORY, count), (int)Status.normal);
             }
 
             MIBImportUsingNetSNMPLibrary mibimporter = new MIBImportUsingNetSNMPLibrary();
@@ -394,7 +394,7 @@ namespace MIBImport_WPFUI
         {
             if (UpdateStatusBar != null)
             {
-                this.UpdateStatusBar("", -1);
+                this.UpdateStatusBar("", (int)Status.none);
             }
         }
 

@@ -132,7 +132,7 @@ namespace MIBImport_WPFUI
                                 EventSource objTrap = EventSource.GetAllEventSources().Where(x => x.EventSourceId == item.EventSourceId).FirstOrDefault();
                                 // Invoke is synchronous, so the worker waits until the status bar
                                 // shows this trap's name before deleting it.
-                                Application.Current.Dispatcher.Invoke(new UIDelegate(UpdateStatusbar), DispatcherPriority.Render, string.Format(MIBImport.Resources.MibImport.UPD_DELETE_TRAP, objTrap.EventSourceName), 1);
+                                Application.Current.Dispatcher.Invoke(new UIDelegate(UpdateStatusbar), DispatcherPriority.Render, string.Format(MIBImport.Resources.MibImport.UPD_DELETE_TRAP, objTrap.EventSourceName), (int)Status.info);
                                 DeleteTrap(objTrap.EventCategoryId, objTrap.EventSourceId, objTrap.EventSourceName);
                                 logProgress(string.Format("{0} : {1}", item, MIBImport.Resources.MibImport.LOG_DELETE_TRAP_END));
                             }
@@ -151,7 +151,7 @@ namespace MIBImport_WPFUI
                                 {
                                     LoadUserDefinedTraps();
                                     CanDeleteTraps();
-                                    UpdateStatusbar(MIBImport.Resources.MibImport.UPD_SUCC_DELETE_TRAP, 0);
+                                    UpdateStatusbar(MIBImport.Resources.MibImport.UPD_SUCC_DELETE_TRAP, (int)Status.normal);
                                 }
                             }
                             catch (Exception ex)
@@ -413,7 +413,7 @@ namespace MIBImport_WPFUI
             if (UpdateStatusBar != null)
             {
                 // A reset is an empty message with level -1.
-                UpdateStatusBar("", -1);
+                UpdateStatusBar("", (int)Status.none);
             }
         }
 
@@ -437,13 +437,13 @@ namespace MIBImport_WPFUI
         {
             if (dgTraps.SelectedItems.Count > 0)
             {
-                UpdateStatusbar(MIBImport.Resources.MibImport.UPD_DELETE_TRAP_SELECTED, 1);
+                UpdateStatusbar(MIBImport.Resources.MibImport.UPD_DELETE_TRAP_SELECTED, (int)Status.info);
             }
             else
             {
                 if (dgTraps.Items.Count > 0)
                 {
-                    UpdateStatusbar(MIBImport.Resources.MibImport.UPD_DELETE_TRAP_SELECT, 1);
+                    UpdateStatusbar(MIBImport.Resources.MibImport.UPD_DELETE_TRAP_SELECT, (int)Status.info);
                 }
             }
         }
