@@ -24,7 +24,7 @@ namespace DataProvider
         private static readonly TimeSpan _defaultCheckoutDuration = new TimeSpan(0, 20, 0);
         private static bool _isDisposed = false;
         private static bool _isLoaded = false;
-        private static readonly object _lockForLoad = new object();
+        private static readonly object _lockForPool = new object();
 
         #endregion Private Fields
 
@@ -45,7 +45,7 @@ namespace DataProvider
 
         public static void Checkin(SqlConnection sqlConnection)
         {
-            lock (_lockForLoad)
+            lock (_lockForPool)
             {
                 if (!_isLoaded) throw new InvalidOperationException(@"The connection pool must be loaded before the connection pool can be used.");
                 if (_isDisposed) return;
@@ -90,7 +90,7 @@ namespace DataProvider
             var timeToWait = new TimeSpan(0, 0, 0, 0, 500);
             while (true)
             {
-                lock (_lockForLoad)
+                lock (_lockForPool)
                 {
                     if (!_isLoaded) throw new InvalidOperationException(@"The connection pool must be loaded before the connection pool can be used.");
                     if (_isDisposed) return null;
@@ -122,7 +122,7 @@ namespace DataProvider
         private static void KillConnection(System.Timers.Timer checkoutTimer)
         {
             SqlConnection sqlConnection = null;
-            lock (_lockForLoad)
+            lock (_lockForPool)
                 try
                 {
                     if (checkoutTimer == null) throw new ArgumentNullException(@"checkoutTimer");
@@ -158,7 +158,7 @@ namespace DataProvider
         public static void Dispose()
         // ReSharper restore InconsistentNaming
         {
-            lock (_lockForLoad)
+            lock (_lockForPool)
             {
                 _isDisposed = true;
                 _isLoaded = false;
@@ -204,7 +204,7 @@ namespace DataProvider
         public static void Load()
         {
             if (_isLoaded) return; // already loaded
-            lock (_lockForLoad)
+            lock (_lockForPool)
             {
                 if (_isLoaded) return; // loaded by another thread while waiting for the lock
                 if (_connections == null)
